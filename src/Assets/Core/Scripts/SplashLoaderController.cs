@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SplashLoaderController : MonoBehaviour {
+	public SplashLoaderController(){}
+	// Use this for initialization
+	void Start () {
+		Application.LoadLevel("testMain");
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class WardrobeManager : MonoBehaviour {
+	public WardrobeManager(){
+	}
+	void Start () {
+	}
+
+	void Update () {
+	}
+
+
+}

@@ -1,0 +1,136 @@
+using UnityEngine;
+using System.Collections;
+
+public class Comic2Controller : MonoBehaviour {
+	
+	public Texture2D cameraTexture;
+	GameObject panel1, panel2;
+	Rect buttonNext = new Rect(120,Screen.height-55,100,50);
+	int UIstate;
+	bool stateEnable = true;
+	bool isTween;
+	Color spriteColor;
+	bool isPressed;
+	
+	void OnEnable() {
+		Gesture.onTouchUpE += Pressed;
+		Gesture.onMouse1UpE += Pressed;
+	}
+	
+	void OnDisable() {
+		Gesture.onTouchUpE -= Pressed;
+		Gesture.onMouse1UpE -= Pressed;
+	}
+	
+	void Pressed(Vector2 pos) {
+		if(!isPressed) {
+			isPressed=true;
+			GotoLevel();
+		}
+	}
+	
+	IEnumerator ActivateSkip() {
+		yield return new WaitForSeconds(1.5f);
+		isPressed=false;
+	}
+	
+	void Awake() {
+		Application.targetFrameRate = 60;
+		isPressed=true;
+	}
+	
+	// Use this for initialization
+	void Start () {
+		
+		iTween.CameraFadeAdd(cameraTexture,200);
+		iTween.CameraFadeFrom( 1, 0.8f);
+		Camera.main.transform.position=new Vector3(194.0f,720.0f,-505.0f);
+		UIstate = 3;
+		ChangeUIState(UIstate);
+		StartCoroutine(ActivateSkip());
+	}
+	
+	void FixedUpdate()
+	{
+		if(!isTween && stateEnable)
+		{
+			switch(UIstate)
+			{
+				case 0:
+				case 1:
+					Debug.Log("end");
+					UIstate += 1;
+					ChangeUIState(UIstate);
+					break;
+			}
+		}
+	}
+	
+	void ChangeUIState(int state)
+	{
+		isTween = true;
+		switch(state)
+		{
+			case 0:
+			break;
+			case 1:
+			break;
+			case 2:
+			break;
+			case 3:
+				Animate(1.5f);
+				break;
+			case 4:
+				PanelController(2,4.3f);
+				break;
+			case 5:
+				PanelController(3,4.5f);
+				break;
+
+		}
+	}
+	
+	void Animate(float initDelay)
+	{
+		float delay=initDelay;
+		iTween.MoveBy(Camera.main.gameObject,iTween.Hash("x",3561,"time",13f,"delay",delay,"easetype","linear","oncomplete","Fade","oncompletetarget",this.gameObject));
+	}
+	
+	void PanelController(int val,float initDelay)
+	{
+		float delay = initDelay;
+		switch(val)
+		{
+			case 1:
+				panel1 = GameObject.Find("panel12");
+				panel2 = GameObject.Find("panel13");
+				delay +=1.8f;
+				iTween.MoveFrom(panel2,iTween.Hash("y",0, "delay",delay,"time",0.5f,"islocal",true,"oncomplete", "EndTween", "oncompletetarget", this.gameObject));
+			break;
+			case 2:
+				panel1 = GameObject.Find("panel15");
+				iTween.MoveFrom(panel1,iTween.Hash("y",-200, "delay",delay,"time",0.5f,"islocal",true,"oncomplete", "EndTween", "oncompletetarget", this.gameObject));
+			break;
+			case 3:
+				panel1 = GameObject.Find("panel16");
+				iTween.MoveFrom(panel1,iTween.Hash("y",1800, "delay",delay,"time",0.5f,"islocal",true,"oncomplete", "Fade", "oncompletetarget", this.gameObject));
+			break;
+		}
+	}
+	
+	void EndTween()
+	{
+		isTween = false;
+	}
+	
+	void Fade()
+	{
+         iTween.CameraFadeTo(iTween.Hash("amount",1,"time",0.8f,"delay",1.1f,"oncomplete","GotoLevel","oncompletetarget",this.gameObject));
+	}
+	
+	void GotoLevel()
+	{
+		EventManager.ChangeLevel("level_3_1", 3, 1, 0);
+	}
+	
+}

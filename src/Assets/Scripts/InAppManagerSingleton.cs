@@ -1,0 +1,30 @@
+using UnityEngine;
+
+
+public class InAppManagerSingleton : MonoBehaviour
+{
+	private static InAppManagerSingleton instance = null;
+	
+	//Singleton property
+	public static InAppManagerSingleton Instance
+	{
+		get { return instance; }
+	}
+	
+	//===============FOR SINGLETON CLASS==========================
+	void Awake()
+	{
+		if(instance != null && instance != this)
+		{
+			Destroy(this.gameObject);
+			return;
+		}
+		
+		else
+		{
+			instance = this;
+		}
+		
+		DontDestroyOnLoad(this.gameObject);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ObjectAudioController : MonoBehaviour {
+	void Start () {
+	}
+}

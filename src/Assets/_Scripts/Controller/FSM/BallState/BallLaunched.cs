@@ -1,0 +1,61 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class BallLaunched : FSMState
+{
+    [NonSerialized]
+    public BallController parent;
+
+    bool isHit;
+
+    #region FSM Core
+
+    public override void OnEnter()
+    {
+        SetEventListener();
+    }
+
+    public override void OnExit()
+    {
+        DiscardEventListener();
+    }
+
+    void SetInitialParameter()
+    {
+        isHit = false;
+    }
+
+    public override void OnFixedUpdate()
+    {
+        if (!isHit)
+        {
+            parent.rigidbody.AddForce(parent.curveBalancer, ForceMode.Acceleration);
+        }
+    }
+
+    #endregion
+    
+    #region Listener
+
+    void SetEventListener()
+    {
+        EventsManager.onBallCollisionE += OnBallCollision;
+    }
+
+    void DiscardEventListener()
+    {
+        EventsManager.onBallCollisionE -= OnBallCollision;
+    }
+
+    void OnBallCollision(Collision collision, BallController ball)
+    {
+        isHit = true;
+        parent.GoToState(parent.s_ballHit);
+    }
+    #endregion
+
+
+
+
+}
