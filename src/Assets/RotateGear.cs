@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RotateGear : MonoBehaviour {
+	public float speed = 1f;
+
+	void Update () {
+		transform.Rotate(0, 0, speed);
+	}
+}

@@ -1,0 +1,85 @@
+// The host: stands in for the Unity player and its scene files (not part of Unity's API). Tests and the
+// example use it, and nothing in the game does.
+//   Host.Reset ()                      empty world, time 0, no input, Random seeded 0, no scenes
+//   Host.RegisterScene (name, build)   what Application.LoadLevel (name) builds; index = registration order
+//   Host.Build (build)                 build objects as one scene load (all exist before any Awake)
+//   Host.Prefab (build)                objects made outside the scene (never found or updated)
+//   Host.Resource (path, obj)          what Resources.Load (path) returns
+//   Host.Step (frames), Host.Run (s)   frames of 1/60 s
+//   Host.PointerDown/Move/Up (pos), Host.Tap (pos | gameObject), Host.Drag (from, to, frames)
+//   Host.KeyDown/KeyUp (key), Host.PressKey (key)
+//   Host.Seed (n), Host.SaveFolder, Host.Log, Host.Errors, Host.QuitRequested, Host.OpenedUrls
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		public static void Reset ()
+		{
+			World.Reset ();
+			Time.Reset ();
+			Input.Reset ();
+			Random.Seed (0);
+			Physics.gravity = new Vector3 (0, -9.81f, 0);
+			Application.scenes.Clear ();
+			Application.urls.Clear ();
+			Application.quit = false;
+			Application.loadedLevel = 0;
+			Application.loadedLevelName = "";
+			Resources.registered.Clear ();
+			Debug.log.Clear ();
+		}
+
+		public static void RegisterScene (string name, Action build) { Application.scenes.Add (new KeyValuePair<string, Action> (name, build)); }
+
+		public static void Build (Action build)
+		{
+			World.BeginBatch ();
+			try { build (); } finally { World.EndBatch (); }
+		}
+
+		public static T Prefab<T> (Func<T> build)
+		{
+			bool was = World.prefabMode;
+			World.prefabMode = true;
+			try { return build (); } finally { World.prefabMode = was; }
+		}
+
+		public static void Resource (string path, Object obj) { Resources.registered [path] = obj; }
+
+		public static void Step (int frames = 1) { for (int i = 0; i < frames; i++) World.Frame (); }
+		public static void Run (float seconds) { Step ((int)Math.Ceiling (seconds / Time.FrameTime - 1e-3)); }
+
+		public static void PointerDown (Vector2 pos) { Input.mousePosition = pos; Input.pointerHeld = Input.pointerDown = true; }
+		public static void PointerMove (Vector2 pos) { Input.mousePosition = pos; }
+		public static void PointerUp (Vector2 pos) { Input.mousePosition = pos; Input.pointerHeld = false; Input.pointerUp = true; }
+		public static void Tap (Vector2 pos) { PointerDown (pos); Step (); PointerUp (pos); Step (); }
+		public static void Tap (GameObject go) { Tap (ScreenPoint (go)); }
+		public static void Drag (Vector2 from, Vector2 to, int frames)
+		{
+			PointerDown (from);
+			Step ();
+			for (int i = 1; i <= frames; i++) { PointerMove (from + (to - from) * ((float)i / frames)); Step (); }
+			PointerUp (to);
+			Step ();
+		}
+
+		// Where an object shows on the screen through the main camera.
+		public static Vector2 ScreenPoint (GameObject go) { return Camera.main.WorldToScreenPoint (go.transform.position); }
+
+		public static void KeyDown (KeyCode key) { Input.held.Add (key); Input.down.Add (key); }
+		public static void KeyUp (KeyCode key) { Input.held.Remove (key); Input.up.Add (key); }
+		public static void PressKey (KeyCode key) { KeyDown (key); Step (); KeyUp (key); Step (); }
+
+		public static void Seed (int seed) { Random.Seed (seed); }
+		public static string SaveFolder { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }
+		public static NetworkReachability Reachability { get { return Application.internetReachability; } set { Application.internetReachability = value; } }
+		public static IList<string> Log { get { return Debug.log; } }
+		public static IList<string> Errors { get { return Debug.log.Where (l => l.StartsWith ("Error")).ToList (); } }
+		public static bool QuitRequested { get { return Application.quit; } }
+		public static IList<string> OpenedUrls { get { return Application.urls; } }
+	}
+}
