@@ -67,8 +67,16 @@ namespace UnityEngine
 			Step ();
 		}
 
-		// Where an object shows on the screen through the main camera.
-		public static Vector2 ScreenPoint (GameObject go) { return Camera.main.WorldToScreenPoint (go.transform.position); }
+		// Where an object shows on the screen, through the first enabled camera that sees it (the main camera first).
+		public static Vector2 ScreenPoint (GameObject go)
+		{
+			Camera[] cameras = new[] { Camera.main }.Concat (Object.FindObjectsOfType (typeof (Camera)) as Camera[]).Where (c => c != null && c.enabled).ToArray ();
+			foreach (Camera cam in cameras) {
+				Vector3 v = cam.WorldToViewportPoint (go.transform.position);
+				if (v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) return new Vector2 (v.x * Screen.width, v.y * Screen.height);
+			}
+			return cameras [0].WorldToScreenPoint (go.transform.position);
+		}
 
 		public static void KeyDown (KeyCode key) { Input.held.Add (key); Input.down.Add (key); }
 		public static void KeyUp (KeyCode key) { Input.held.Remove (key); Input.up.Add (key); }

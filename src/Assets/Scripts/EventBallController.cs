@@ -21,4 +21,12 @@ public class EventBallController : MonoBehaviour {
 			}
 		}
 	}
+
+	void OnCollisionEnter (Collision collision) {
+		EventManager.BallHit(collision, gameObject.name);
+	}
+
+	void OnTriggerEnter (Collider collider) {
+		EventManager.BallCoin(collider);
+	}
 }

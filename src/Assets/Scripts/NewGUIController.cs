@@ -236,6 +236,16 @@ public class NewGUIController : MonoBehaviour
         }
 
         anchorSummary.SetActiveRecursively(true);
+
+        int stars = 0;
+        if (challengeType == Challenge.BRONZE)
+            stars = totalScore >= levelDetail.starThreshold[1] ? 3 : totalScore >= levelDetail.starThreshold[0] ? 2 : totalScore >= levelDetail.passingPoint[0] ? 1 : 0;
+        else if (isPass)
+            stars = challengeType == Challenge.SILVER ? 4 : 5;
+        int index = (levelChapter - 1) * GameController.MAXSTORYSTAGES + levelStage - 1;
+        if (index < gameData.gameStars.Length && stars > gameData.gameStars[index])
+            gameData.gameStars[index] = stars;
+        EventManager.OnSaveProgress();
     }
 
     void OnResetPosition()

@@ -67,7 +67,7 @@ public class SwipeInfo
 public class DragDetector : MonoBehaviour
 {
 	const float DragThreshold = 5f, SwipeMaxTime = 0.5f, SwipeMinDistance = 30f;
-	Vector2 start, last;
+	Vector2 start, last, moved;
 	float startTime;
 	bool held, dragging;
 
@@ -78,10 +78,12 @@ public class DragDetector : MonoBehaviour
 			held = true;
 			dragging = false;
 			start = last = pos;
+			moved = Vector2.zero;
 			startTime = Time.realtimeSinceStartup;
 		}
 		if (!held) return;
 		Vector2 delta = pos - last;
+		if (delta.sqrMagnitude > 0f) moved = delta;
 		if (!dragging && (pos - start).magnitude > DragThreshold) {
 			dragging = true;
 			Gesture.Drag (0, new DragInfo (pos, delta));
@@ -90,7 +92,7 @@ public class DragDetector : MonoBehaviour
 		if (!Input.GetMouseButtonUp (0)) return;
 		held = false;
 		if (!dragging) return;
-		Gesture.Drag (2, new DragInfo (pos, delta));
+		Gesture.Drag (2, new DragInfo (pos, moved));
 		if (Time.realtimeSinceStartup - startTime <= SwipeMaxTime && (pos - start).magnitude >= SwipeMinDistance)
 			Gesture.Swipe (new SwipeInfo (pos - start));
 	}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
+// Each test starts from an empty world with its own save folder.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string saves = Path.Combine (Path.GetTempPath (), "torrazo-tests", Guid.NewGuid ().ToString ("N"));
+
+	protected GameTest ()
+	{
+		Host.Reset ();
+		Host.SaveFolder = saves;
+		Localization.instance.currentLanguage = "Torrazo_Edited_ENG";
+	}
+
+	public void Dispose ()
+	{
+		Host.Reset ();
+		if (Directory.Exists (saves)) Directory.Delete (saves, true);
+	}
+
+	protected static GameObject Find (string name) { return GameObject.Find (name); }
+	protected static T Get<T> (string name) where T : Component { return GameObject.Find (name).GetComponent<T> (); }
+	protected static GameData Data { get { return GameObject.FindWithTag ("Game Data").GetComponent<GameData> (); } }
+
+	// Loads a scene as Application.LoadLevel does, and runs its first frames.
+	protected static void Load (string scene, int frames = 2)
+	{
+		Application.LoadLevel (scene);
+		Host.Step (frames);
+	}
+
+	// Steps frames until the condition holds (at most the given seconds of game time).
+	protected static void RunUntil (Func<bool> condition, float seconds = 30f)
+	{
+		for (int i = 0; i < seconds * 60 && !condition (); i++) Host.Step ();
+		Assert.True (condition (), "condition not reached in " + seconds + " s; errors: " + string.Join ("\n", Host.Errors));
+	}
+
+	// Kicks the ball with the pointer: a drag from the ball up to the target.
+	protected static void Kick (GameObject target)
+	{
+		Host.Drag (Host.ScreenPoint (Find ("Ball")), Host.ScreenPoint (target), 20);
+	}
+}

@@ -1,0 +1,90 @@
+// Scenes of the menus and the story, built in code as their scene files would hold them.
+using System.Linq;
+using UnityEngine;
+using static Scenes;
+
+public static class TestScenes
+{
+	// Registers the story's scenes: the map, facts, the loading scene and a kicking stage.
+	public static void Story ()
+	{
+		Host.RegisterScene ("testMap", Map);
+		Host.RegisterScene ("TorrazoFacts", Facts);
+		Host.RegisterScene ("ZCGLoadingScene", Loading);
+		Host.RegisterScene ("level_1_3", Stage);
+	}
+
+	public static void Loading ()
+	{
+		Essentials ();
+		MainCamera ();
+		Go ("Loading").AddComponent<LoadingSceneController> ();
+	}
+
+	public static void Facts ()
+	{
+		Essentials ();
+		MainCamera ();
+		Go ("FactsController").AddComponent<FactsController> ();
+		Text ("Facts");
+		Text ("tmNowLoading");
+	}
+
+	// The Brazil map: stage buttons, the running Torrazo on his path and the briefing page.
+	public static void Map ()
+	{
+		Essentials ();
+		MainCamera (0, 0, -10, 0);
+		Gesture ();
+		GameObject cam = GuiCamera ("Map GUI");
+		GameObject layer = GuiLayer (cam);
+		for (int stage = 1; stage <= 4; stage++) StageButton (layer, 1, stage, stage < 4 ? 0 : 4);
+
+		GameObject runner = Go ("TorrazoRun", layer);
+		runner.AddComponent<MeshRenderer> ();
+		runner.AddComponent<tk2dSpriteAnimator> ();
+		TorrazoAnimationController animation = Go ("TorrazoAnimation").AddComponent<TorrazoAnimationController> ();
+		animation.pathBrazil = new[] { Go ("brazil_0", null, -5, 0, 0).transform, Go ("brazil_1", null, 5, 0, 0).transform };
+
+		Briefing (layer);
+	}
+
+	static void StageButton (GameObject layer, int level, int stage, int starToUnlock)
+	{
+		tk2dButton button = Button ("stage_" + level + "_" + stage, layer, null, "OnLevelPressed");
+		button.targetObject = button.gameObject;
+		LevelStatusController status = button.gameObject.AddComponent<LevelStatusController> ();
+		status.levelID = level;
+		status.stageID = stage;
+		status.starToUnlock = starToUnlock;
+		status.sprite_stage = button.GetComponent<tk2dSprite> ();
+		status.text_stage = Text ("text_stage", button.gameObject);
+		status.bar = Go ("bar", button.gameObject);
+		status.stars = Enumerable.Range (1, 3).Select (i => Sprite ("star_" + i, button.gameObject).gameObject).ToArray ();
+	}
+
+	public static BriefingController Briefing (GameObject layer)
+	{
+		GameObject page = Go ("Briefing", layer, 1000, 0, 0);
+		BriefingController briefing = page.AddComponent<BriefingController> ();
+		briefing.stars = Enumerable.Range (1, 5).Select (i => Sprite ("briefStar_" + i, page)).ToArray ();
+		briefing.selected = new[] { Go ("selectedBronze", page), Go ("selectedSilver", page), Go ("selectedGold", page) };
+		briefing.challenges = new[] { "buttonBronze", "buttonSilver", "buttonGold" }.Select (name => {
+			GameObject challenge = Go (name, page);
+			Button ("button", challenge, null, "");
+			Sprite ("lock_icon", challenge);
+			return challenge;
+		}).ToArray ();
+		foreach (string name in new[] { "tutorialBalloon", "lockedBalloon" }) Go (name, page);
+		Text ("lockedText", Find ("lockedBalloon"));
+		foreach (string name in new[] { "stageTitle", "challengeTitle", "challengeInfo", "passingPoint", "challengeLimit" }) Text (name, page);
+		Sprite ("limitSprite", page);
+		Sprite ("screenShot", page);
+		Button ("buttonTutorial", page, null, "");
+		Button ("buttonKickOff", page, page, "OnKickOff");
+		Button ("buttonClose", page, page, "OnCloseBriefing");
+		return briefing;
+	}
+
+	static GameObject Find (string name) { return GameObject.Find (name); }
+}
