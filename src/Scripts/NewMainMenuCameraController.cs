@@ -460,7 +460,7 @@ public class NewMainMenuCameraController : MonoBehaviour
 	}
 	void ChangeLevel(string levelName)
 	{
-		EventManager.ChangeLevel(levelName,0,0,0);
+		EventManager.ChangeLevel(levelName,SingletonMonoBehaviour<GameController>.Instance.level,SingletonMonoBehaviour<GameController>.Instance.stage,SingletonMonoBehaviour<GameController>.Instance.challenge);
 	}
 	
 	void OnNotificationEnd(bool state)

@@ -87,8 +87,12 @@ public class MiniGameController : MonoBehaviour {
         Gesture.onDraggingStartE += OnDragStart;
         Gesture.onDraggingE += OnDrag;
         Gesture.onDraggingEndE += OnDragEnd;
+        Gesture.onMouse1UpE += OnPressed;
+        Gesture.onTouchUpE += OnPressed;
 
         EventManager.onBallCollisionE += OnHit;
+        EventManager.onBallTriggerE += OnBallCoin;
+        EventManager.onSpawnFinishedE += OnSpawnFinished;
         EventManager.onSoundButtonE += OnSoundButton;
 
         EventManager.onParamPageOpenE += OnParamOpen;
@@ -101,8 +105,12 @@ public class MiniGameController : MonoBehaviour {
         Gesture.onDraggingStartE -= OnDragStart;
         Gesture.onDraggingE -= OnDrag;
         Gesture.onDraggingEndE -= OnDragEnd;
+        Gesture.onMouse1UpE -= OnPressed;
+        Gesture.onTouchUpE -= OnPressed;
 
         EventManager.onBallCollisionE -= OnHit;
+        EventManager.onBallTriggerE -= OnBallCoin;
+        EventManager.onSpawnFinishedE -= OnSpawnFinished;
         EventManager.onSoundButtonE -= OnSoundButton;
 
         EventManager.onParamPageOpenE -= OnParamOpen;

@@ -14,7 +14,7 @@ public class EventBallController : MonoBehaviour {
 
 		for (int i = 1; i <= 6; i ++) {
 			bool ballEquipped;
-			if (gameData.itemsEquipped.TryGetValue(i.ToString() + "-1", out ballEquipped)) {
+			if (gameData.itemsEquipped.TryGetValue(i.ToString(), out ballEquipped)) {
 				if (ballEquipped) {
 					renderer.material = balls[i];
 				}

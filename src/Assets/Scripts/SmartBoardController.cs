@@ -145,7 +145,7 @@ public class SmartBoardController : MonoBehaviour {
 	//=============iTween============
 	
 	void Roaming() {
-		iTween.MoveBy(gameObject, iTween.Hash("name", "roaming", "x",roamingDistance, "speed", roamingSpeed, "oncomplete","Move", "oncompletetarget", gameObject, "easetype",iTween.EaseType.linear));
+		iTween.MoveBy(gameObject, iTween.Hash("name", "roaming", "x",roamingDistance, "speed", roamingSpeed, "oncomplete","Roaming", "oncompletetarget", gameObject, "easetype",iTween.EaseType.linear));
 	}
 	
 	void StopRoaming() {

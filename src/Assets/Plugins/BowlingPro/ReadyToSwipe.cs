@@ -144,9 +144,9 @@ public class ReadyToSwipe : FSMState
 			if(dis < MIN_RADIUS)
 			{
 				Vector3 localTargetPosition;
-				localTargetPosition = parent.transform.InverseTransformDirection(targetPosition);
+				localTargetPosition = parent.transform.InverseTransformPoint(targetPosition);
 				localTargetPosition.z = MIN_RADIUS;
-				targetPosition = parent.transform.TransformDirection(localTargetPosition);
+				targetPosition = parent.transform.TransformPoint(localTargetPosition);
 			}
 		}
 	}

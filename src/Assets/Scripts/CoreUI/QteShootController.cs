@@ -92,6 +92,9 @@ public class QteShootController : MonoBehaviour {
 		Gesture.onDraggingStartE += OnDragStart;
 		Gesture.onDraggingE += OnDrag;
 		Gesture.onDraggingEndE += OnDragEnd;
+		Gesture.onMouse1UpE += OnPressed;
+		Gesture.onTouchUpE += OnPressed;
+		EventManager.onSpawnFinishedE += OnSpawnFinished;
 		EventManager.onBallCollisionE += OnHit;
 		EventManager.onSoundButtonE += OnSoundButton;
 		EventManager.onBallTriggerE += OnTriggerHit; 
@@ -105,6 +108,9 @@ public class QteShootController : MonoBehaviour {
 		Gesture.onDraggingStartE -= OnDragStart;
 		Gesture.onDraggingE -= OnDrag;
 		Gesture.onDraggingEndE -= OnDragEnd;
+		Gesture.onMouse1UpE -= OnPressed;
+		Gesture.onTouchUpE -= OnPressed;
+		EventManager.onSpawnFinishedE -= OnSpawnFinished;
 		EventManager.onBallCollisionE -= OnHit;
 		EventManager.onSoundButtonE -= OnSoundButton;
 		EventManager.onBallTriggerE -= OnTriggerHit; 

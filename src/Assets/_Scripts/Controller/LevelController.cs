@@ -416,10 +416,10 @@ public class LevelControllerRework : MonoBehaviour
             OnParamClose();
             if (gameTimer > 0)
             {
-                StartCoroutine(CountdownTimer());
+                StartCoroutine("CountdownTimer");
             }
             lockGameBall = true;
-            lockGameBall = true;
+            lockGameTimer = true;
             EventManager.ParamPageClose();
         } 
     }

@@ -525,7 +525,7 @@ public class ShopController : MonoBehaviour {
 		for (int i = 0; i < 7;i++) {
 			gameData.itemsEquipped[i.ToString()] = false;
 		}
-		for (int i = 13; i <= 16; i++) {
+		for (int i = 13; i <= 17; i++) {
 			gameData.itemsEquipped[i.ToString()] = false;
 		}
 		gameData.itemsEquipped[itemNum.ToString()] = true;

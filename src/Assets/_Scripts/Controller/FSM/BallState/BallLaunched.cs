@@ -13,6 +13,7 @@ public class BallLaunched : FSMState
 
     public override void OnEnter()
     {
+        SetInitialParameter();
         SetEventListener();
     }
 
