@@ -88,3 +88,20 @@ public static class TestScenes
 
 	static GameObject Find (string name) { return GameObject.Find (name); }
 }
+
+public static class SceneFlow
+{
+	public static readonly string[] Names = {
+		"testMain", "testMap", "Shop", "LanguageSelector", "TorrazoCredits", "TorrazoLevelEnding", "testTuts",
+		"TorrazoComic", "TorrazoComic 2", "TorrazoComic 3", "TorrazoFacts", "TorrazoTrivia", "qte", "level_1_1",
+		"level_jersey_1", "level_1_3", "level_jersey_stadium", "level_penalty_smartKeeper", "level_Italy_10_coloseum",
+		"level_3_1", "level_3_5"
+	};
+
+	// Every scene the game maps to, each with its managers and a camera only; the loading scene goes on.
+	public static void RegisterAll ()
+	{
+		foreach (string name in Names) Host.RegisterScene (name, () => { Scenes.Essentials (); Scenes.MainCamera (); });
+		Host.RegisterScene ("ZCGLoadingScene", TestScenes.Loading);
+	}
+}
