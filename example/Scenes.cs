@@ -44,12 +44,12 @@ public static class Scenes
 	static int guiCount;
 	static int buttons;
 
-	// A button in front of the last GUI camera (each on its own spot of a grid), sending message [argument]
-	// to target when tapped.
+	// A button in front of the last GUI camera, sending message [argument] to target when tapped. Each of
+	// the next 42 buttons takes its own spot of a 6 x 7 grid, so that no two share a screen position.
 	public static tk2dButton Button (string name, GameObject parent, GameObject target, string message, string argument = "")
 	{
 		GameObject go = Go (name, parent).Box ();
-		int n = buttons++;
+		int n = buttons++ % 42;
 		go.transform.position = gui.transform.position + new Vector3 ((n % 6) * 1.5f - 3.75f, 3.9f - (n / 6) * 1.3f, 10);
 		go.AddComponent<MeshRenderer> ();
 		go.AddComponent<tk2dSprite> ();
@@ -70,7 +70,6 @@ public static class Scenes
 	// The GUI layer: a second camera far from the game world, looking at its own buttons.
 	public static GameObject GuiCamera (string name = "GUI Camera")
 	{
-		buttons = 0;
 		GameObject go = gui = Go (name, null, 1000 * ++guiCount, 0, -10);
 		go.AddComponent<Camera> ();
 		go.AddComponent<tk2dCamera> ();

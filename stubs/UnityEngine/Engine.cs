@@ -348,6 +348,7 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 		internal TextAsset (byte[] data) { this.data = data; }
+		public TextAsset (string text) : this (System.Text.Encoding.UTF8.GetBytes (text)) { }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString (data); } }
 	}

@@ -1,13 +1,13 @@
 // The host: stands in for the Unity player and its scene files (not part of Unity's API). Tests and the
 // example use it, and nothing in the game does.
 //   Host.Reset ()                      empty world, time 0, no input, Random seeded 0, no scenes
-//   Host.RegisterScene (name, build)   what Application.LoadLevel (name) builds; index = registration order
+//   Host.RegisterScene (name, build)   what Application.LoadLevel (name) builds (a later one replaces it); index = registration order
 //   Host.Build (build)                 build objects as one scene load (all exist before any Awake)
 //   Host.Prefab (build)                objects made outside the scene (never found or updated)
 //   Host.Resource (path, obj)          what Resources.Load (path) returns
 //   Host.Step (frames), Host.Run (s)   frames of 1/60 s
 //   Host.PointerDown/Move/Up (pos), Host.Tap (pos | gameObject), Host.Drag (from, to, frames)
-//   Host.KeyDown/KeyUp (key), Host.PressKey (key)
+//   Host.KeyDown/KeyUp (key), Host.PressKey (key), Host.ApplicationPause (paused)
 //   Host.Seed (n), Host.SaveFolder, Host.Log, Host.Errors, Host.QuitRequested, Host.OpenedUrls
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,13 @@ namespace UnityEngine
 			Debug.log.Clear ();
 		}
 
-		public static void RegisterScene (string name, Action build) { Application.scenes.Add (new KeyValuePair<string, Action> (name, build)); }
+		public static void RegisterScene (string name, Action build)
+		{
+			int index = Application.scenes.FindIndex (s => s.Key == name);
+			KeyValuePair<string, Action> scene = new KeyValuePair<string, Action> (name, build);
+			if (index < 0) Application.scenes.Add (scene);
+			else Application.scenes [index] = scene;
+		}
 
 		public static void Build (Action build)
 		{
@@ -81,6 +87,12 @@ namespace UnityEngine
 		public static void KeyDown (KeyCode key) { Input.held.Add (key); Input.down.Add (key); }
 		public static void KeyUp (KeyCode key) { Input.held.Remove (key); Input.up.Add (key); }
 		public static void PressKey (KeyCode key) { KeyDown (key); Step (); KeyUp (key); Step (); }
+
+		// The player leaves (true) or comes back to (false) the app: OnApplicationPause to every live script.
+		public static void ApplicationPause (bool paused)
+		{
+			foreach (MonoBehaviour mb in World.behaviours.Where (b => b.live).ToList ()) Messages.Send (mb, "OnApplicationPause", paused);
+		}
 
 		public static void Seed (int seed) { Random.Seed (seed); }
 		public static string SaveFolder { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }

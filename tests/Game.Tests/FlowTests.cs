@@ -77,10 +77,11 @@ public class FlowTests : GameTest
 	public void ChangeLevel_ShowsFactsOrTriviaOnlyOnce ()
 	{
 		Start ("level_1_3");
+		int ads = AdsManager.Requests.Count;
 		Assert.Contains (ChangeTo ("level_1_3", 1, 3, 0), new[] { "TorrazoFacts", "TorrazoTrivia" });
 		Assert.Equal ("level_1_3", ChangeTo ("level_1_3", 1, 3, 0));
 		Assert.Equal ("testMap", ChangeTo ("main", 1, 3, 0));
-		Assert.Equal (1, AdsManager.Requests.Count (r => r == "DisplayAds"));
+		Assert.Equal (ads + 1, AdsManager.Requests.Count);
 	}
 
 	[Fact]

@@ -65,7 +65,7 @@ public static class TestScenes
 
 	public static BriefingController Briefing (GameObject layer)
 	{
-		GameObject page = Go ("Briefing", layer, 1000, 0, 0);
+		GameObject page = Go ("Briefing", layer);
 		BriefingController briefing = page.AddComponent<BriefingController> ();
 		briefing.stars = Enumerable.Range (1, 5).Select (i => Sprite ("briefStar_" + i, page)).ToArray ();
 		briefing.selected = new[] { Go ("selectedBronze", page), Go ("selectedSilver", page), Go ("selectedGold", page) };
@@ -83,6 +83,7 @@ public static class TestScenes
 		Button ("buttonTutorial", page, null, "");
 		Button ("buttonKickOff", page, page, "OnKickOff");
 		Button ("buttonClose", page, page, "OnCloseBriefing");
+		page.transform.localPosition = new Vector3 (1000, 0, 0);
 		return briefing;
 	}
 
@@ -103,5 +104,90 @@ public static class SceneFlow
 	{
 		foreach (string name in Names) Host.RegisterScene (name, () => { Scenes.Essentials (); Scenes.MainCamera (); });
 		Host.RegisterScene ("ZCGLoadingScene", TestScenes.Loading);
+	}
+}
+
+public static class MenuScenes
+{
+	// The yes/no notification page (iFlickKickJr's NotificationController).
+	public static GameObject Notification ()
+	{
+		GameObject page = GuiLayer (GuiCamera ("Notification Camera"), "Notification");
+		page.AddComponent<NotificationController> ();
+		Text ("notificationText", page);
+		Text ("notificationTitleName", page);
+		Sprite ("notificationImage", page);
+		Button ("buttonNotificationYes", page, page, "OnButtonYes");
+		Button ("buttonNotificationNo", page, page, "OnButtonNo");
+		return page;
+	}
+
+	// The title menu of testMain: splash, menu buttons, the chapter map and its level select.
+	public static void Title ()
+	{
+		Essentials ();
+		MainCamera (0, 0, -1.6f, 0);
+		Gesture ();
+		foreach (string name in new[] { "Logo", "Title", "Torrazo" }) Go (name, null, 0, 0, 5);
+		Go ("splashCollider", null, 0, 0, 2).Box (1.5f);
+		NewMainMenuCameraController menu = Go ("MenuController").AddComponent<NewMainMenuCameraController> ();
+		string[] names = { "btnStory", "btnLegendary", "btnQuick", "btnShop", "iconInfo", "iconSound", "iconFacebook", "iconTwitter" };
+		GameObject[] items = names.Select ((n, i) => Go (n, null, (i % 4) * 0.8f - 1.2f, i < 4 ? -5.6f : -6.6f, 3).Box (0.5f)).ToArray ();
+		menu.btnStory = items [0]; menu.btnLegendary = items [1]; menu.btnQuickplay = items [2]; menu.btnShop = items [3];
+		menu.iconInfo = items [4]; menu.iconSound = items [5]; menu.iconFacebook = items [6]; menu.iconTwitter = items [7];
+		menu.txt_zkick = Go ("txt_zkick");
+		menu.map = Go ("map");
+		menu.map.transform.rotation = Quaternion.Euler (0, 0, 30);
+		menu.soundSprite = Sprite ("soundSprite");
+		GameObject gui = GuiCamera ("tk2dCamera");
+		menu.levelSelect = Go ("levelSelect", gui);
+		Go ("Header_Brazil", menu.levelSelect);
+		Button ("btnBack", menu.levelSelect, menu.gameObject, "OnBackButtonPressed");
+		menu.levelSelect.SetActive (false);
+	}
+
+	// The country menu (MainMenuController) with its quit notification.
+	public static void Countries ()
+	{
+		Essentials ();
+		MainCamera ();
+		Gesture ();
+		Notification ();
+		GameObject layer = GuiLayer (GuiCamera ("Menu Camera"));
+		MainMenuController menu = layer.AddComponent<MainMenuController> ();
+		foreach (string name in new[] { "iconQuit", "Torrazo", "NOTIF" }) Go (name, layer);
+		Sprite ("sprtSound", layer);
+		menu.startButton = Button ("btnStart", layer, layer, "OnStartPressed").gameObject;
+		menu.buttons = new[] { "Brazil", "Italy", "Japan" }.Select (c => Button ("btn" + c, layer, layer, "On" + c + "Pressed").gameObject).ToArray ();
+		Button ("btnSound", layer, layer, "OnSoundPressed");
+		Button ("btnLanguage", layer, layer, "OnLanguageSelect");
+		Button ("btnQuit", layer, layer, "OnQuitPressed");
+		Button ("btnMulti", layer, layer, "OnMultiPlayerPressed");
+	}
+
+	public static readonly string[] Flags = { "English", "Portuguese", "Japanese", "French", "German", "Italian", "Spanish", "Vietnamese", "Chinese", "Korean", "Thailand" };
+
+	public static void Languages ()
+	{
+		Essentials ();
+		MainCamera ();
+		Gesture ();
+		GameObject layer = GuiLayer (GuiCamera ("Language Camera"));
+		layer.AddComponent<LanguageSelector> ();
+		foreach (string flag in Flags) Sprite (flag, layer);
+		Button ("btnEnglish", layer, layer, "OnEnglish");
+		Button ("btnPortuguese", layer, layer, "OnPortuguese");
+	}
+
+	public static void FirstScene ()
+	{
+		Essentials ();
+		MainCamera ();
+		Gesture ();
+		Notification ();
+		GameObject layer = GuiLayer (GuiCamera ("First Camera"));
+		layer.AddComponent<FirstSceneController> ();
+		Button ("btnEnglish", layer, layer, "OnEnglish");
+		Button ("btnExit", layer, layer, "OnExitButtonPressed");
 	}
 }
