@@ -50,18 +50,17 @@ public class MenuTests : GameTest
 		Load ("testMain");
 		Controller.splashClosed = true;
 		Controller.level = 1; Controller.stage = 4; Controller.challenge = 1;
+		NewMainMenuCameraController before = Get<NewMainMenuCameraController> ("MenuController");
 		Host.ApplicationPause (true);
 		Assert.False (Controller.splashClosed);
-		Host.Step (2);
-		Controller.splashClosed = true;
-		Host.ApplicationPause (true);
 		Controller.splashClosed = true;
 		Host.Step (2);
+		Assert.NotSame (before, Get<NewMainMenuCameraController> ("MenuController"));
 		Host.Run (4f);
 
 		Host.Tap (Find ("iconSound"));
 		Assert.False (Controller.isSoundOn);
-		Host.Step ();
+		Host.Step (2);
 		Assert.Equal ("sound_off", Get<tk2dSprite> ("soundSprite").CurrentSpriteName);
 
 		Host.Tap (Find ("btnShop"));
@@ -298,7 +297,7 @@ public class MenuTests : GameTest
 		Assert.Equal ("Get 3 stars\nto unlock silver", Get<tk2dTextMesh> ("lockedText").shownText);
 		Host.Tap (Find ("buttonKickOff"));
 		Host.Run (0.5f);
-		Assert.Null (Controller.nextScene == "" ? null : Controller.nextScene);
+		Assert.True (string.IsNullOrEmpty (Controller.nextScene));
 		Host.PressKey (KeyCode.Escape);
 		Assert.Equal (1000f, Find ("Briefing").transform.localPosition.x);
 	}
