@@ -89,6 +89,19 @@ public static class Scenes
 		go.AddComponent<DragDetector> ();
 	}
 
+	// A yes/no notification page of the given kind (NotificationController or one of its subclasses).
+	public static GameObject Notification<T> () where T : NotificationController
+	{
+		GameObject page = GuiLayer (GuiCamera ("Notification Camera"), "Notification");
+		page.AddComponent<T> ();
+		Text ("notificationText", page);
+		Text ("notificationTitleName", page);
+		Sprite ("notificationImage", page);
+		Button ("buttonNotificationYes", page, page, "OnButtonYes");
+		Button ("buttonNotificationNo", page, page, "OnButtonNo");
+		return page;
+	}
+
 	// ---------------------------------------------------------------- the managers
 	static GameObject[] managers;
 
@@ -135,12 +148,15 @@ public static class Scenes
 		ball.AddComponent<Rigidbody> ().isKinematic = true;
 		ball.AddComponent<EventBallController> ().balls = Enumerable.Range (0, 7).Select (i => new Material { name = "ball_" + i }).ToArray ();
 
+		GameObject wall = Go ("wall", null, 0, 5, 40, "wall").Box ();
+		wall.transform.localScale = new Vector3 (80, 40, 1);
+
 		GameObject level = Go ("Level");
 		Go ("spot_near_1", level, -1.5f, 0.5f, 6, "targetNEAR");
 		Go ("spot_near_2", level, 0, 0.5f, 6, "targetNEAR");
 		Go ("spot_near_3", level, 1.5f, 0.5f, 6, "targetNEAR");
-		Go ("spot_med_1", level, -1.5f, 0.8f, 9, "targetMED");
-		Go ("spot_med_2", level, 1.5f, 0.8f, 9, "targetMED");
+		Go ("spot_med_1", level, -3.5f, 0.8f, 9, "targetMED");
+		Go ("spot_med_2", level, 3.5f, 0.8f, 9, "targetMED");
 		Go ("spot_far_1", level, 0, 1.1f, 12, "targetFAR");
 		GameObject target = Host.Prefab (() => {
 			GameObject can = Go ("can", null, 0, 0, 0, "target").Box ();
@@ -157,6 +173,7 @@ public static class Scenes
 
 		Gui ();
 		Boosts ();
+		Notification<InGameNotificationController> ();
 	}
 
 	static void Gui ()

@@ -143,10 +143,17 @@ namespace UnityEngine
 		}
 		public static bool Raycast (Ray ray, out RaycastHit hitInfo) { return Raycast (ray, out hitInfo, Mathf.Infinity); }
 
+		// Moves the non-kinematic bodies (in sub-steps, so that a fast ball does not pass through a target), then
+		// reports the contacts that began: triggers when a body is involved, collisions when a moving body is.
 		internal static void Step (float dt)
 		{
-			foreach (Rigidbody rb in World.Live ().SelectMany (g => g.comps.OfType<Rigidbody> ()).ToList ()) {
-				if (rb.isKinematic || rb.destroyed) continue;
+			List<Rigidbody> bodies = World.Live ().SelectMany (g => g.comps.OfType<Rigidbody> ()).ToList ();
+			foreach (Rigidbody rb in bodies) {
+				Collider own = rb.GetComponent<Collider> ();
+				if (rb.isKinematic || rb.destroyed) {
+					if (own != null && !rb.destroyed) Touch (own, false);
+					continue;
+				}
 				Vector3 v = rb.velocity + (rb.useGravity ? gravity : Vector3.zero) * dt + rb.acceleration * dt;
 				rb.acceleration = Vector3.zero;
 				rb.velocity = v * Mathf.Clamp01 (1f - rb.drag * dt);
@@ -154,26 +161,28 @@ namespace UnityEngine
 				Vector3 w = rb.angularVelocity;
 				if (w.sqrMagnitude > 1e-8f) t.rotation = Quaternion.AngleAxis (w.magnitude * Mathf.Rad2Deg * dt, w) * t.rotation;
 				Vector3 delta = rb.velocity * dt;
-				Collider own = rb.GetComponent<Collider> ();
 				float extent = own == null ? 1f : Math.Max (0.05f, own.Bounds ().MinExtent ());
 				int steps = Math.Min (50, Math.Max (1, (int)Math.Ceiling (delta.magnitude / extent)));
 				for (int i = 0; i < steps && !rb.destroyed && !rb.isKinematic; i++) {
 					t.position += delta / steps;
-					if (own != null) Touch (own);
+					if (own != null) Touch (own, true);
 				}
 			}
 			contacts.RemoveWhere (p => p.Item1.destroyed || p.Item2.destroyed || !p.Item1.enabled || !p.Item2.enabled
 				|| !p.Item1.gameObject.activeInHierarchy || !p.Item2.gameObject.activeInHierarchy || !p.Item1.Bounds ().Overlaps (p.Item2.Bounds ()));
 		}
 
-		static void Touch (Collider own)
+		static void Touch (Collider own, bool moving)
 		{
 			Box mine = own.Bounds ();
 			foreach (Collider other in Colliders ()) {
-				if (other.gameObject == own.gameObject || own.destroyed || !own.enabled || !other.Bounds ().Overlaps (mine)) continue;
+				if (other.gameObject == own.gameObject || own.destroyed || !own.enabled || !own.gameObject.activeInHierarchy || !other.Bounds ().Overlaps (mine)) continue;
+				bool trigger = own.isTrigger || other.isTrigger;
+				Rigidbody otherBody = other.GetComponent<Rigidbody> ();
+				if (!trigger && !moving && (otherBody == null || otherBody.isKinematic)) continue;
 				Tuple<Collider, Collider> key = own.GetHashCode () < other.GetHashCode () ? Tuple.Create (own, other) : Tuple.Create (other, own);
 				if (!contacts.Add (key)) continue;
-				if (own.isTrigger || other.isTrigger) {
+				if (trigger) {
 					own.gameObject.SendMessage ("OnTriggerEnter", other);
 					other.gameObject.SendMessage ("OnTriggerEnter", own);
 				} else {

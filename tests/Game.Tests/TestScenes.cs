@@ -109,18 +109,7 @@ public static class SceneFlow
 
 public static class MenuScenes
 {
-	// The yes/no notification page (iFlickKickJr's NotificationController).
-	public static GameObject Notification ()
-	{
-		GameObject page = GuiLayer (GuiCamera ("Notification Camera"), "Notification");
-		page.AddComponent<NotificationController> ();
-		Text ("notificationText", page);
-		Text ("notificationTitleName", page);
-		Sprite ("notificationImage", page);
-		Button ("buttonNotificationYes", page, page, "OnButtonYes");
-		Button ("buttonNotificationNo", page, page, "OnButtonNo");
-		return page;
-	}
+	public static GameObject Notification () { return Notification<NotificationController> (); }
 
 	// The title menu of testMain: splash, menu buttons, the chapter map and its level select.
 	public static void Title ()
