@@ -172,13 +172,24 @@ namespace UnityEngine
 				|| !p.Item1.gameObject.activeInHierarchy || !p.Item2.gameObject.activeInHierarchy || !p.Item1.Bounds ().Overlaps (p.Item2.Bounds ()));
 		}
 
+		// The body a collider belongs to: a rigidbody on its object or on a parent (colliders of one body never touch).
+		static Rigidbody Body (Collider c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent) {
+				Rigidbody rb = t.GetComponent<Rigidbody> ();
+				if (rb != null) return rb;
+			}
+			return null;
+		}
+
 		static void Touch (Collider own, bool moving)
 		{
 			Box mine = own.Bounds ();
 			foreach (Collider other in Colliders ()) {
 				if (other.gameObject == own.gameObject || own.destroyed || !own.enabled || !own.gameObject.activeInHierarchy || !other.Bounds ().Overlaps (mine)) continue;
+				Rigidbody otherBody = Body (other);
+				if (otherBody != null && otherBody == Body (own)) continue;
 				bool trigger = own.isTrigger || other.isTrigger;
-				Rigidbody otherBody = other.GetComponent<Rigidbody> ();
 				if (!trigger && !moving && (otherBody == null || otherBody.isKinematic)) continue;
 				Tuple<Collider, Collider> key = own.GetHashCode () < other.GetHashCode () ? Tuple.Create (own, other) : Tuple.Create (other, own);
 				if (!contacts.Add (key)) continue;

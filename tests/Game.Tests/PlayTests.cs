@@ -10,11 +10,12 @@ public class PlayTests : GameTest
 	static int Score { get { string s = Get<tk2dTextMesh> ("textScore").shownText; return s == "" ? 0 : int.Parse (s); } }
 	static string Kicks { get { return Get<tk2dTextMesh> ("kickAttempt").shownText; } }
 
-	// Loads the kicking stage as chapter-stage-challenge, with extra objects of its own.
-	public static void Play (int level, int stage, int challenge, Action extra = null)
+	// Loads the kicking stage as chapter-stage-challenge, with extra objects of its own (made after the
+	// stage's, or before them).
+	public static void Play (int level, int stage, int challenge, Action extra = null, Action first = null)
 	{
 		Host.RegisterScene ("boot", Scenes.Essentials);
-		Host.RegisterScene ("stage", () => { Scenes.Stage (); if (extra != null) extra (); });
+		Host.RegisterScene ("stage", () => { if (first != null) first (); Scenes.Stage (); if (extra != null) extra (); });
 		Load ("boot");
 		Controller.level = level; Controller.stage = stage; Controller.challenge = challenge;
 		Load ("stage", 3);
