@@ -6,8 +6,6 @@ using Xunit;
 // J1 to J7: managers across scenes, scene changes, progress, saved data, sound, music, splash.
 public class FlowTests : GameTest
 {
-	static GameController Controller { get { return GameController.Instance; } }
-
 	void Start (string scene = "testMain")
 	{
 		SceneFlow.RegisterAll ();

@@ -42,6 +42,26 @@ public abstract class GameTest : IDisposable
 		Assert.True (condition (), "condition not reached in " + seconds + " s; errors: " + string.Join ("\n", Host.Errors));
 	}
 
+	// Loads the kicking stage as chapter-stage-challenge, with extra objects of its own (made after the
+	// stage's, or before them).
+	protected static void Play (int level, int stage, int challenge, Action extra = null, Action first = null)
+	{
+		Host.RegisterScene ("boot", Scenes.Essentials);
+		Host.RegisterScene ("stage", () => { if (first != null) first (); Scenes.Stage (); if (extra != null) extra (); });
+		Load ("boot");
+		Controller.level = level; Controller.stage = stage; Controller.challenge = challenge;
+		Load ("stage", 3);
+	}
+
+	protected static void KickOff () { Host.Tap (Find ("btnKickOff")); }
+
+	protected static GameObject TargetAt (float x, float z)
+	{
+		return GameObject.FindGameObjectsWithTag ("target").First (t => Mathf.Abs (t.transform.position.x - x) < 0.1f && Mathf.Abs (t.transform.position.z - z) < 0.1f);
+	}
+
+	protected static GameController Controller { get { return GameController.Instance; } }
+
 	// Kicks the ball with the pointer: a drag from the ball up to the target.
 	protected static void Kick (GameObject target)
 	{

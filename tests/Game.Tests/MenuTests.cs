@@ -5,8 +5,6 @@ using Xunit;
 // J8 to J14: title menu, country menu, languages, stage map, chapter browsing, briefing, notifications.
 public class MenuTests : GameTest
 {
-	static GameController Controller { get { return GameController.Instance; } }
-
 	static void Swipe (float dx) { Host.Drag (new Vector2 (512 - dx / 2, 300), new Vector2 (512 + dx / 2, 300), 10); }
 
 	[Fact]

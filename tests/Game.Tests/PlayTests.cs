@@ -6,27 +6,8 @@ using Xunit;
 // J15 to J18: kicking, targets, HUD and summary, boosts, on the kicking stage of example/Scenes.cs.
 public class PlayTests : GameTest
 {
-	static GameController Controller { get { return GameController.Instance; } }
 	static int Score { get { string s = Get<tk2dTextMesh> ("textScore").shownText; return s == "" ? 0 : int.Parse (s); } }
 	static string Kicks { get { return Get<tk2dTextMesh> ("kickAttempt").shownText; } }
-
-	// Loads the kicking stage as chapter-stage-challenge, with extra objects of its own (made after the
-	// stage's, or before them).
-	public static void Play (int level, int stage, int challenge, Action extra = null, Action first = null)
-	{
-		Host.RegisterScene ("boot", Scenes.Essentials);
-		Host.RegisterScene ("stage", () => { if (first != null) first (); Scenes.Stage (); if (extra != null) extra (); });
-		Load ("boot");
-		Controller.level = level; Controller.stage = stage; Controller.challenge = challenge;
-		Load ("stage", 3);
-	}
-
-	public static void KickOff () { Host.Tap (Find ("btnKickOff")); }
-
-	public static GameObject TargetAt (float x, float z)
-	{
-		return GameObject.FindGameObjectsWithTag ("target").First (t => Mathf.Abs (t.transform.position.x - x) < 0.1f && Mathf.Abs (t.transform.position.z - z) < 0.1f);
-	}
 
 	// A drag through the given screen points, ten frames a segment.
 	static void DragPath (params Vector2[] points)

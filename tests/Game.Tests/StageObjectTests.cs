@@ -1,13 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static PlayTests;
 
 // J17 (effects), J19 to J21: effects, camera and placement, zones and colliders, moving targets and obstacles.
 public class StageObjectTests : GameTest
 {
-	static GameController Controller { get { return GameController.Instance; } }
-
 	[Fact]
 	public void J17_Effects_AlleyPointsSlowMotionSwipeTrailAndHourglass ()
 	{
