@@ -180,3 +180,45 @@ public static class MenuScenes
 		Button ("btnExit", layer, layer, "OnExitButtonPressed");
 	}
 }
+
+public static class ShopScenes
+{
+	// The shop: its controller on the main camera, the 18 items on three pages of a scrolling group, the
+	// selected item's panel and the shop's notification.
+	public static void Shop ()
+	{
+		Essentials ();
+		Camera main = MainCamera ();
+		Gesture ();
+		ShopController shop = main.gameObject.AddComponent<ShopController> ();
+		Notification<ShopNotificationController> ();
+		GameObject cam = GuiCamera ("Shop Camera");
+		GameObject layer = GuiLayer (cam);
+		GameObject view = Go ("shopView", layer);
+		view.transform.localScale = Vector3.one * 0.01f;
+		shop.itemsGroup = Go ("Items", view);
+		for (int n = 1; n <= 18; n++) {
+			GameObject item = Button ("Item" + n, shop.itemsGroup, main.gameObject, "OnSelectItem", n.ToString ()).gameObject;
+			item.transform.position += new Vector3 ((n - 1) / 6 * 7.68f, 0, 0);
+			foreach (string part in new[] { "imgLight", "imgEquip", "imgOwned" }) Go (part, item);
+			Sprite ("imgItem", item);
+		}
+		shop.pageIndicatorsGroup = Go ("Pages", layer);
+		for (int p = 1; p <= 3; p++) Sprite ("Page" + p, shop.pageIndicatorsGroup);
+		shop.selectedItemName = Text ("selectedItemName", layer);
+		shop.selectedItemDesc = Text ("selectedItemDesc", layer);
+		shop.selectedItemPriceGroup = Go ("selectedItemPrice", layer);
+		Text ("price", shop.selectedItemPriceGroup);
+		shop.selectedItemButton = Button ("btnItemAction", layer, main.gameObject, "OnItemAction").gameObject;
+		Text ("actionText", shop.selectedItemButton);
+		shop.selectedItemBig = Sprite ("selectedItemBig", layer).gameObject;
+		shop.selectedItemEquip = Go ("selectedItemEquip", layer);
+		shop.selectedItemOwned = Go ("selectedItemOwned", layer);
+		shop.currentCategory = Text ("currentCategory", layer);
+		shop.playerGold = Text ("playerGold", layer);
+		Button ("btnNext", layer, main.gameObject, "OnNextPage");
+		Button ("btnPrev", layer, main.gameObject, "OnPrevPage");
+		Button ("btnBack", layer, main.gameObject, "OnBackToMenu");
+		Button ("btnMoney", layer, main.gameObject, "OnMoneyPressed");
+	}
+}
