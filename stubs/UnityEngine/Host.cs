@@ -81,7 +81,7 @@ namespace UnityEngine
 				Vector3 v = cam.WorldToViewportPoint (go.transform.position);
 				if (v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1) return new Vector2 (v.x * Screen.width, v.y * Screen.height);
 			}
-			return cameras [0].WorldToScreenPoint (go.transform.position);
+			throw new InvalidOperationException ("No camera sees " + go.name);
 		}
 
 		public static void KeyDown (KeyCode key) { Input.held.Add (key); Input.down.Add (key); }

@@ -78,6 +78,8 @@ public class ShopTests : GameTest
 		Host.Tap (Find ("btnItemAction"));
 		Assert.False (Data.itemsEquipped ["5"]);
 
+		Host.Tap (Find ("btnNext"));
+		Host.Run (1.1f);
 		Select (11);
 		Host.Tap (Find ("btnItemAction"));
 		Assert.True (Data.itemsEquipped ["17"]);
@@ -94,12 +96,12 @@ public class ShopTests : GameTest
 		Host.Tap (Find ("btnNext"));
 		Host.Run (1.1f);
 		Assert.Equal ("Coins", Shown ("currentCategory"));
-		Select (13);
+		Select (12);
 		Assert.Equal ("Get", Shown ("actionText"));
 		Host.Tap (Find ("btnItemAction"));
-		Assert.Contains ("https://www.facebook.com/ExampleGame", Host.OpenedUrls);
+		Assert.Contains ("https://twitter.com/ExampleGame", Host.OpenedUrls);
 		Assert.Equal (500, Data.playerCurrency);
-		Assert.True (Data.rewardsUsed [0]);
+		Assert.True (Data.rewardsUsed [1]);
 		Assert.Null (Find ("btnItemAction"));
 
 		Host.Tap (Find ("btnMoney"));

@@ -183,8 +183,9 @@ public static class MenuScenes
 
 public static class ShopScenes
 {
-	// The shop: its controller on the main camera, the 18 items on three pages of a scrolling group, the
-	// selected item's panel and the shop's notification.
+	// The shop: its controller on the main camera, the 18 items on three pages of a scrolling group (a page
+	// is 768 units of the group, six button columns on the screen), the selected item's panel and the
+	// shop's notification.
 	public static void Shop ()
 	{
 		Essentials ();
@@ -195,11 +196,11 @@ public static class ShopScenes
 		GameObject cam = GuiCamera ("Shop Camera");
 		GameObject layer = GuiLayer (cam);
 		GameObject view = Go ("shopView", layer);
-		view.transform.localScale = Vector3.one * 0.01f;
+		view.transform.localScale = Vector3.one * (9f / 768f);
 		shop.itemsGroup = Go ("Items", view);
 		for (int n = 1; n <= 18; n++) {
 			GameObject item = Button ("Item" + n, shop.itemsGroup, main.gameObject, "OnSelectItem", n.ToString ()).gameObject;
-			item.transform.position += new Vector3 ((n - 1) / 6 * 7.68f, 0, 0);
+			item.transform.position += new Vector3 ((n - 1) / 6 * 9f, 0, 0);
 			foreach (string part in new[] { "imgLight", "imgEquip", "imgOwned" }) Go (part, item);
 			Sprite ("imgItem", item);
 		}
