@@ -1,6 +1,7 @@
 // The host: stands in for the Unity player and its scene files (not part of Unity's API). Tests and the
 // example use it, and nothing in the game does.
-//   Host.Reset ()                      empty world, time 0, no input, Random seeded 0, no scenes
+//   Host.Reset ()                      empty world, time 0, no input, Random seeded 0, no scenes, no
+//                                      subscribers left on the scripts' static events (a new start)
 //   Host.RegisterScene (name, build)   what Application.LoadLevel (name) builds (a later one replaces it); index = registration order
 //   Host.Build (build)                 build objects as one scene load (all exist before any Awake)
 //   Host.Prefab (build)                objects made outside the scene (never found or updated)
@@ -12,6 +13,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,6 +22,7 @@ namespace UnityEngine
 		public static void Reset ()
 		{
 			World.Reset ();
+			ClearStaticEvents ();
 			Time.Reset ();
 			Input.Reset ();
 			Random.Seed (0);
@@ -31,6 +34,19 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Resources.registered.Clear ();
 			Debug.log.Clear ();
+		}
+
+		// A new start of the game: no script's static event keeps the subscribers of the last run.
+		static void ClearStaticEvents ()
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies ()) {
+				if (!a.GetReferencedAssemblies ().Any (r => r.Name == "UnityEngine")) continue;
+				Type[] types;
+				try { types = a.GetTypes (); } catch (ReflectionTypeLoadException e) { types = e.Types.Where (t => t != null).ToArray (); }
+				foreach (Type t in types.Where (t => !t.ContainsGenericParameters))
+					foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (typeof (Delegate).IsAssignableFrom (f.FieldType) && !f.IsInitOnly && !f.IsLiteral) f.SetValue (null, null);
+			}
 		}
 
 		public static void RegisterScene (string name, Action build)

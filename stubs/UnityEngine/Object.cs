@@ -19,6 +19,13 @@ namespace UnityEngine
 		}
 
 		static bool IsNull (Object o) { return (object)o == null || o.destroyed; }
+
+		// As in Unity, a destroyed object can still be compared with null, but not used.
+		internal T Live<T> (T self) where T : Object
+		{
+			if (destroyed) throw new MissingReferenceException ("The object of type '" + GetType ().Name + "' has been destroyed but you are still trying to access it.");
+			return self;
+		}
 		public static implicit operator bool (Object exists) { return !IsNull (exists); }
 		public static bool operator == (Object x, Object y)
 		{
@@ -57,11 +64,16 @@ namespace UnityEngine
 		}
 	}
 
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException (string message) : base (message) { }
+	}
+
 	public class Component : Object
 	{
 		internal GameObject go;
-		public Transform transform { get { return go.transform; } }
-		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return Live (this).go.transform; } }
+		public GameObject gameObject { get { return Live (this).go; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Rigidbody rigidbody { get { return go.GetComponent<Rigidbody> (); } }
 		public Renderer renderer { get { return go.GetComponent<Renderer> (); } }
@@ -126,7 +138,7 @@ namespace UnityEngine
 			World.Register (this);
 		}
 
-		public Transform transform { get { return t; } }
+		public Transform transform { get { return Live (this).t; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get { return objTag; } set { objTag = value; } }

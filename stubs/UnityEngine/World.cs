@@ -101,29 +101,26 @@ namespace UnityEngine
 		{
 			if ((object)obj == null || obj.destroyed) return;
 			GameObject go = obj as GameObject;
-			if (go != null) {
-				foreach (GameObject g in Subtree (go).Reverse ().ToList ()) {
-					foreach (Component c in g.comps.ToList ()) DestroyComponent (c);
-					g.destroyed = true;
-					all.Remove (g);
-				}
-				if (go.transform.parent != null) go.transform.parent.children.Remove (go.transform);
-			} else if (obj is Component) {
-				DestroyComponent ((Component)obj);
-				((Component)obj).go.comps.Remove ((Component)obj);
-			} else obj.destroyed = true;
-		}
-
-		static void DestroyComponent (Component c)
-		{
-			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null) {
-				if (mb.live) { mb.live = false; Messages.Send (mb, "OnDisable", null); }
-				if (mb.awoken) Messages.Send (mb, "OnDestroy", null);
+			List<GameObject> tree = go != null ? Subtree (go).ToList () : null;
+			Transform parent = go != null ? go.transform.parent : null;
+			List<Component> doomedComps = go != null ? tree.SelectMany (g => g.comps).ToList () : new List<Component> { (Component)obj };
+			List<MonoBehaviour> mbs = doomedComps.OfType<MonoBehaviour> ().ToList ();
+			foreach (MonoBehaviour mb in mbs) if (mb.live) { mb.live = false; Messages.Send (mb, "OnDisable", null); }
+			foreach (MonoBehaviour mb in mbs) if (mb.awoken) Messages.Send (mb, "OnDestroy", null);
+			foreach (MonoBehaviour mb in mbs) {
 				behaviours.Remove (mb);
 				coroutines.RemoveAll (co => co.owner == mb);
 			}
-			c.destroyed = true;
+			foreach (Component c in doomedComps) c.destroyed = true;
+			if (go == null) {
+				((Component)obj).go.comps.Remove ((Component)obj);
+				return;
+			}
+			foreach (GameObject g in tree) {
+				g.destroyed = true;
+				all.Remove (g);
+			}
+			if (parent != null) parent.children.Remove (tree [0].comps [0] as Transform);
 		}
 
 		// ---------------------------------------------------------------- frames

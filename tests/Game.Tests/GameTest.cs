@@ -62,6 +62,17 @@ public abstract class GameTest : IDisposable
 
 	protected static GameController Controller { get { return GameController.Instance; } }
 
+	// A drag through the given screen points, ten frames a segment.
+	protected static void DragPath (params Vector2[] points)
+	{
+		Host.PointerDown (points [0]);
+		Host.Step ();
+		for (int i = 1; i < points.Length; i++)
+			for (int f = 1; f <= 10; f++) { Host.PointerMove (points [i - 1] + (points [i] - points [i - 1]) * (f / 10f)); Host.Step (); }
+		Host.PointerUp (points [points.Length - 1]);
+		Host.Step ();
+	}
+
 	// Kicks the ball with the pointer: a drag from the ball up to the target.
 	protected static void Kick (GameObject target)
 	{

@@ -9,17 +9,6 @@ public class PlayTests : GameTest
 	static int Score { get { string s = Get<tk2dTextMesh> ("textScore").shownText; return s == "" ? 0 : int.Parse (s); } }
 	static string Kicks { get { return Get<tk2dTextMesh> ("kickAttempt").shownText; } }
 
-	// A drag through the given screen points, ten frames a segment.
-	static void DragPath (params Vector2[] points)
-	{
-		Host.PointerDown (points [0]);
-		Host.Step ();
-		for (int i = 1; i < points.Length; i++)
-			for (int f = 1; f <= 10; f++) { Host.PointerMove (points [i - 1] + (points [i] - points [i - 1]) * (f / 10f)); Host.Step (); }
-		Host.PointerUp (points [points.Length - 1]);
-		Host.Step ();
-	}
-
 	static void KickAndWait (GameObject target) { Kick (target); Host.Run (5f); }
 
 	[Fact]

@@ -1,0 +1,237 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Scenes;
+
+// J26 to J34: mini game, QTE, pooled balls, tutorial, gladiator, comics, credits and ending, facts and trivia,
+// small components.
+public class ModesTests : GameTest
+{
+	static string Shown (string name) { return Get<tk2dTextMesh> (name).shownText; }
+
+	// A ball at the origin as the classic stages have it.
+	static GameObject Ball ()
+	{
+		GameObject ball = Go ("Ball", null, 0, 0.3f, 0, "ball").Box (0.4f);
+		ball.AddComponent<MeshRenderer> ();
+		ball.AddComponent<TrailRenderer> ();
+		ball.AddComponent<Rigidbody> ().isKinematic = true;
+		ball.AddComponent<EventBallController> ().balls = Enumerable.Range (0, 7).Select (i => new Material ()).ToArray ();
+		return ball;
+	}
+
+	static GameObject Target (string name, GameObject parent, float x, float y, float z)
+	{
+		GameObject t = Go (name, parent, x, y, z, "target").Box ();
+		Go (name + "_mesh", t);
+		return t;
+	}
+
+	static List<int> Recorder (out EventManager.KickAttemptUpdateHandler handler)
+	{
+		List<int> counts = new List<int> ();
+		handler = c => counts.Add (c);
+		EventManager.onKickAttemptUpdateE += handler;
+		return counts;
+	}
+
+	void Mini (bool coin)
+	{
+		Host.RegisterScene ("mini", () => {
+			Essentials ();
+			MainCamera ();
+			Gesture ();
+			MiniGameController mini = Go ("MiniGame").AddComponent<MiniGameController> ();
+			mini.shootObject = Ball ();
+			mini.particle = Go ("particle");
+			mini.wall = Go ("wall", null, 0, 5, 40).Box (60);
+			GameObject level = Go ("Level");
+			Target ("can", level, -1.5f, 0.5f, 6);
+			RandomSpawn spawn = Go ("spawner").AddComponent<RandomSpawn> ();
+			spawn.level = level;
+			spawn.targetLimit = 1;
+			if (coin) Go ("coin", null, 1.5f, 2, 9, "coin").Box (1, true);
+			Text ("textScore").gameObject.AddComponent<ScoreLevelController> ();
+		});
+		Load ("mini");
+	}
+
+	[Fact]
+	public void J26_MiniGame_CountsTheKickScoresTheHitAndEndsAfterTheReset ()
+	{
+		EventManager.KickAttemptUpdateHandler kicks;
+		List<int> counts = Recorder (out kicks);
+		bool? passed = null;
+		EventManager.GameOverHandler over = p => passed = p;
+		EventManager.onGameOverE += over;
+		try {
+			Mini (false);
+			Assert.Equal (10, counts.Last ());
+			Kick (Find ("can"));
+			Assert.Equal (9, counts.Last ());
+			Host.Run (1.1f);
+			Assert.Equal ("100", Shown ("textScore"));
+			Host.Tap (new Vector2 (50, 700));
+			Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
+			Assert.Equal (true, passed);
+			Assert.Equal ("325", Shown ("textScore"));
+		} finally {
+			EventManager.onKickAttemptUpdateE -= kicks;
+			EventManager.onGameOverE -= over;
+		}
+	}
+
+	[Fact]
+	public void MiniGame_CoinsAddCurrency ()
+	{
+		Mini (true);
+		Kick (Find ("coin"));
+		Host.Run (1f);
+		Assert.Equal (500, Data.playerCurrency);
+		Assert.False (Find ("coin"));
+	}
+
+	[Fact]
+	public void J27_QteShot_TheQteResultSizesTheBullseyeAndScoresTheGoal ()
+	{
+		Host.RegisterScene ("qte", () => {
+			Essentials ();
+			MainCamera ();
+			Gesture ();
+			QteShootController qte = Go ("Qte").AddComponent<QteShootController> ();
+			qte.shootObject = Ball ();
+			// The QTE ball is a free body resting on the pitch; the plain physics has no ground, so it floats.
+			qte.shootObject.rigidbody.isKinematic = false;
+			qte.shootObject.rigidbody.useGravity = false;
+			qte.bullseye = Go ("bullseye");
+			qte.uiSummary = Go ("summary");
+			GameObject net = Go ("net", Go ("goal"), 0, 1, 3, "stack").Box (2);
+			net.AddComponent<Rigidbody> ().isKinematic = true;
+			Text ("textScore").gameObject.AddComponent<ScoreLevelController> ();
+		});
+		EventManager.KickAttemptUpdateHandler kicks;
+		List<int> counts = Recorder (out kicks);
+		try {
+			Load ("qte");
+			Assert.Null (Find ("bullseye"));
+			EventManager.KickOffButton ();
+			Assert.NotNull (Find ("bullseye"));
+			EventManager.OnSpawnFinished ();
+			Assert.Equal (10, counts.Last ());
+			EventManager.OnQteFinished (0.5f);
+			Assert.Equal (0.5f, Find ("bullseye").transform.localScale.x);
+			EventManager.OnQteFinished (1.0f);
+			Assert.Equal (1f, Find ("bullseye").transform.localScale.x);
+			Kick (Find ("net"));
+			Assert.Equal (9, counts.Last ());
+			Host.Run (0.5f);
+			Assert.Equal ("250", Shown ("textScore"));
+			Assert.NotNull (Find ("summary"));
+			Host.Run (0.6f);
+			Host.Tap (new Vector2 (50, 700));
+			Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
+		} finally {
+			EventManager.onKickAttemptUpdateE -= kicks;
+		}
+	}
+
+	void Rework (int targets)
+	{
+		Host.RegisterScene ("rework", () => {
+			Essentials ();
+			Camera cam = MainCamera (0, 1, -4, 0);
+			cam.name = "Ball Camera";
+			Go ("LevelController").AddComponent<LevelControllerRework> ();
+			Gesture ();
+			Go ("pool", null, 0, -50, 0, "objectPool");
+			Go ("Swipe Zone", null, 0, 0.2f, -2, "swipeZone").Box (3);
+			Go ("wall", null, 0, 5, 40).Box (60);
+			GameObject level = Go ("Level");
+			for (int i = 0; i < targets; i++) Target ("can", level, i * 3 - 1.5f, 0.5f, 8);
+			RandomSpawn spawn = Go ("spawner").AddComponent<RandomSpawn> ();
+			spawn.level = level;
+			spawn.targetLimit = targets;
+			Go ("Score").AddComponent<ScoreController> ();
+			foreach (string name in new[] { "totalScore", "curveScore", "chainScore", "ballScore", "timeScore" }) Text (name);
+			Go ("Gui").AddComponent<GuiController> ();
+		});
+		Host.Resource ("Prefabs/Balls/adidas Finale Green", Host.Prefab (() => {
+			GameObject ball = Go ("Ball", null, 0, 0, 0, "ball").Box (0.4f);
+			ball.AddComponent<TrailRenderer> ();
+			ball.AddComponent<Rigidbody> ();
+			ball.AddComponent<BallController> ();
+			return ball;
+		}));
+		Load ("rework", 3);
+	}
+
+	static GameObject PooledBall { get { return GameObject.FindGameObjectsWithTag ("ball").Single (); } }
+
+	[Fact]
+	public void J28_PooledBalls_KicksFromTheSwipeZoneHitTheTargets_TheNextBallComes_TheGameEnds ()
+	{
+		bool? passed = null;
+		EventManager.GameOverHandler over = p => passed = p;
+		EventManager.onGameOverE += over;
+		try {
+			Rework (2);
+			Assert.Single (GameObject.FindGameObjectsWithTag ("ball"));
+			Assert.Equal (9, Find ("pool").transform.childCount);
+			EventManager.KickOffButton ();
+			GameObject first = PooledBall;
+			Host.Drag (Host.ScreenPoint (first), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").First ()), 20);
+			Assert.False (first.GetComponent<Rigidbody> ().isKinematic);
+			RunUntil (() => !first.activeSelf, 3);
+			System.Console.WriteLine ("BALLS " + string.Join (";", GameObject.FindGameObjectsWithTag ("ball").Select (b => b.name + b.GetHashCode () + b.transform.position + ((FSMSystem)b.GetComponent<BallController> ()).CurrentState + " parent " + b.transform.parent.name)));
+			Assert.Equal (new Vector3 (0, 0, 0), PooledBall.transform.position);
+			Host.Step (2);
+			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").Last ()), 20);
+			RunUntil (() => passed != null, 3);
+		} finally {
+			EventManager.onGameOverE -= over;
+		}
+		Assert.Equal (false, passed);
+		Assert.Equal ("ball 200", Shown ("ballScore"));
+	}
+
+	[Fact]
+	public void LevelControllerRework_TimedStageCountsDownOnceAndStopsWhenTheTargetsAreDown ()
+	{
+		Host.RegisterScene ("boot", Scenes.Essentials);
+		Load ("boot");
+		Controller.stage = 5;
+		EventManager.KickAttemptUpdateHandler kicks;
+		List<int> counts = Recorder (out kicks);
+		try {
+			Rework (1);
+			Assert.Equal (60, counts.Last ());
+			EventManager.KickOffButton ();
+			EventManager.KickOffButton ();
+			Host.Run (2.05f);
+			System.Console.WriteLine ("COUNTS " + string.Join (",", counts));
+			Assert.Equal (58, counts.Last ());
+			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (Find ("can")), 20);
+			Host.Run (2f);
+			int final = counts.Last ();
+			Host.Run (2f);
+			Assert.Equal (final, counts.Last ());
+			int timeScore = int.Parse (Shown ("timeScore").Substring ("time ".Length));
+			Assert.True (timeScore >= final * 25 && timeScore % 25 == 0);
+		} finally {
+			EventManager.onKickAttemptUpdateE -= kicks;
+		}
+	}
+
+	[Fact]
+	public void ReadyToSwipe_ATargetTooCloseIsMovedInFrontOfTheBall ()
+	{
+		Rework (1);
+		EventManager.KickOffButton ();
+		GameObject ball = PooledBall;
+		Vector2 from = Host.ScreenPoint (ball);
+		Host.Drag (from, from + new Vector2 (0, 30), 10);
+		Assert.False (ball.GetComponent<Rigidbody> ().isKinematic);
+		Assert.True (ball.GetComponent<Rigidbody> ().velocity.z > 5f);
+	}
+}
