@@ -39,16 +39,15 @@ namespace UnityEngine
 
 	public sealed class Input
 	{
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), down = new HashSet<KeyCode> (), up = new HashSet<KeyCode> ();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), up = new HashSet<KeyCode> ();
 		internal static bool pointerHeld, pointerDown, pointerUp;
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKey (KeyCode key) { return held.Contains (key); }
-		public static bool GetKeyDown (KeyCode key) { return down.Contains (key); }
 		public static bool GetKeyUp (KeyCode key) { return up.Contains (key); }
 		public static bool GetMouseButton (int button) { return button == 0 && pointerHeld; }
 		public static bool GetMouseButtonDown (int button) { return button == 0 && pointerDown; }
 		public static bool GetMouseButtonUp (int button) { return button == 0 && pointerUp; }
-		internal static void EndFrame () { down.Clear (); up.Clear (); pointerDown = pointerUp = false; }
+		internal static void EndFrame () { up.Clear (); pointerDown = pointerUp = false; }
 		internal static void Reset () { EndFrame (); held.Clear (); pointerHeld = false; mousePosition = Vector3.zero; }
 	}
 
@@ -68,7 +67,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; }
 		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath { get; internal set; } = Path.Combine (Path.GetTempPath (), "torrazo-saves");
-		public static bool isPlaying { get { return true; } }
 
 		public static void LoadLevel (int index)
 		{
@@ -341,7 +339,6 @@ namespace UnityEngine
 		Material[] mats = new Material[0];
 		public bool enabled { get; set; } = true;
 		public Material material { get { return mats.Length > 0 ? mats [0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats [0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -354,23 +351,15 @@ namespace UnityEngine
 		public Mesh mesh { get; set; }
 	}
 	public sealed class Mesh : Object { }
-	public class Material : Object
-	{
-		public Color color { get; set; } = Color.white;
-	}
+	public class Material : Object { }
 	public class Texture : Object { }
-	public sealed class Texture2D : Texture
-	{
-		public Texture2D () { }
-		public Texture2D (int width, int height) { }
-	}
+	public sealed class Texture2D : Texture { }
 	public sealed class TextAsset : Object
 	{
 		readonly byte[] data;
 		internal TextAsset (byte[] data) { this.data = data; }
 		public TextAsset (string text) : this (System.Text.Encoding.UTF8.GetBytes (text)) { }
 		public byte[] bytes { get { return data; } }
-		public string text { get { return System.Text.Encoding.UTF8.GetString (data); } }
 	}
 
 	public sealed class Camera : Behaviour
@@ -380,7 +369,6 @@ namespace UnityEngine
 		}
 		public static Camera mainCamera { get { return main; } }
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
 		float Tan { get { return (float)Math.Tan (fieldOfView * Mathf.Deg2Rad / 2f); } }
 		float Aspect { get { return (float)Screen.width / Screen.height; } }
 

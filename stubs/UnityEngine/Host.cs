@@ -100,7 +100,7 @@ namespace UnityEngine
 			throw new InvalidOperationException ("No camera sees " + go.name);
 		}
 
-		public static void KeyDown (KeyCode key) { Input.held.Add (key); Input.down.Add (key); }
+		public static void KeyDown (KeyCode key) { Input.held.Add (key); }
 		public static void KeyUp (KeyCode key) { Input.held.Remove (key); Input.up.Add (key); }
 		public static void PressKey (KeyCode key) { KeyDown (key); Step (); KeyUp (key); Step (); }
 
@@ -112,7 +112,6 @@ namespace UnityEngine
 
 		public static void Seed (int seed) { Random.Seed (seed); }
 		public static string SaveFolder { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }
-		public static NetworkReachability Reachability { get { return Application.internetReachability; } set { Application.internetReachability = value; } }
 		public static IList<string> Log { get { return Debug.log; } }
 		public static IList<string> Errors { get { return Debug.log.Where (l => l.StartsWith ("Error")).ToList (); } }
 		public static bool QuitRequested { get { return Application.quit; } }

@@ -78,7 +78,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return go.GetComponent<Rigidbody> (); } }
 		public Renderer renderer { get { return go.GetComponent<Renderer> (); } }
 		public Collider collider { get { return go.GetComponent<Collider> (); } }
-		public Camera camera { get { return go.GetComponent<Camera> (); } }
 		public T GetComponent<T> () where T : Component { return go.GetComponent<T> (); }
 		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T GetComponentInChildren<T> () where T : Component { return go.GetComponentInChildren<T> (); }
@@ -108,7 +107,6 @@ namespace UnityEngine
 		internal bool awoken, live, started;
 
 		public void Invoke (string methodName, float time) { World.invokes.Add (new World.Pending (this, methodName, Time.time + time)); }
-		public void CancelInvoke () { World.invokes.RemoveAll (p => p.mb == this); }
 		public Coroutine StartCoroutine (IEnumerator routine) { return World.Start (this, routine, null); }
 		public Coroutine StartCoroutine (string methodName, object value)
 		{
@@ -117,7 +115,6 @@ namespace UnityEngine
 		}
 		public Coroutine StartCoroutine (string methodName) { return StartCoroutine (methodName, null); }
 		public void StopCoroutine (string methodName) { World.StopCoroutines (this, methodName); }
-		public void StopAllCoroutines () { World.StopCoroutines (this, null); }
 	}
 
 	public sealed class GameObject : Object
@@ -149,7 +146,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 		public Collider collider { get { return GetComponent<Collider> (); } }
-		public Camera camera { get { return GetComponent<Camera> (); } }
 
 		public void SetActive (bool value)
 		{
@@ -240,9 +236,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler (value); } }
 		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale (p.lossyScale, ls); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * new Vector3 (1, 0, 0); } }
 		public Transform root { get { return p == null ? this : p.root; } }
 
 		public Transform parent {
@@ -284,7 +277,6 @@ namespace UnityEngine
 		public void Translate (float x, float y, float z) { Translate (new Vector3 (x, y, z)); }
 		public void Rotate (float xAngle, float yAngle, float zAngle) { lr = lr * Quaternion.Euler (xAngle, yAngle, zAngle); }
 		public void LookAt (Vector3 worldPosition) { rotation = Quaternion.LookRotation (worldPosition - position, Vector3.up); }
-		public void LookAt (Transform target) { LookAt (target.position); }
 		public Vector3 TransformDirection (Vector3 direction) { return rotation * direction; }
 		public Vector3 InverseTransformDirection (Vector3 direction) { return Quaternion.Inverse (rotation) * direction; }
 		public Vector3 TransformPoint (Vector3 position)

@@ -16,7 +16,6 @@ public class AudioController : MonoBehaviour
 	public static float GlobalVolume { get; private set; } = 1f;
 	public static readonly List<string> Played = new List<string> ();
 	public static string CurrentMusic { get { return music; } }
-	public static float GetCategoryVolume (string name) { float v; return categoryVolumes.TryGetValue (name, out v) ? v : 1f; }
 
 	public static AudioObject Play (string audioID) { return Play (audioID, 1f); }
 	public static AudioObject Play (string audioID, float volume, float delay = 0, float startTime = 0)

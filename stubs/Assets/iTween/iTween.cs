@@ -33,9 +33,6 @@ public class iTween : MonoBehaviour
 		return h;
 	}
 
-	// The fade overlay's amount: 0 clear, 1 covered.
-	public static float CameraFadeAmount { get { return cameraFade ? fadeAmount : 0f; } }
-
 	public static void MoveTo (GameObject target, Hashtable args) { Launch (target, "MoveTo", args); }
 	public static void MoveFrom (GameObject target, Hashtable args) { Launch (target, "MoveFrom", args); }
 	public static void MoveBy (GameObject target, Hashtable args) { Launch (target, "MoveBy", args); }

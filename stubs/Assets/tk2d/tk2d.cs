@@ -103,7 +103,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 	public string defaultClip = "";
 	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
-	public bool Playing { get { return CurrentClip != null; } }
 	float left;
 
 	public void Play () { Play (defaultClip); }
