@@ -136,16 +136,16 @@ public class ModesTests : GameTest
 		}
 	}
 
-	void Rework (int targets)
+	void Rework (int targets, float cameraZ = -4, System.Action extra = null)
 	{
 		Host.RegisterScene ("rework", () => {
 			Essentials ();
-			Camera cam = MainCamera (0, 1, -4, 0);
+			Camera cam = MainCamera (0, 1, cameraZ, 0);
 			cam.name = "Ball Camera";
 			Go ("LevelController").AddComponent<LevelControllerRework> ();
 			Gesture ();
 			Go ("pool", null, 0, -50, 0, "objectPool");
-			Go ("Swipe Zone", null, 0, 0.2f, -2, "swipeZone").Box (3);
+			Go ("Swipe Zone", null, 0, 0.2f, cameraZ + 2, "swipeZone").Box (3);
 			Go ("wall", null, 0, 5, 40).Box (60);
 			GameObject level = Go ("Level");
 			for (int i = 0; i < targets; i++) Target ("can", level, i * 3 - 1.5f, 0.5f, 8);
@@ -155,6 +155,7 @@ public class ModesTests : GameTest
 			Go ("Score").AddComponent<ScoreController> ();
 			foreach (string name in new[] { "totalScore", "curveScore", "chainScore", "ballScore", "timeScore" }) Text (name);
 			Go ("Gui").AddComponent<GuiController> ();
+			if (extra != null) extra ();
 		});
 		Host.Resource ("Prefabs/Balls/adidas Finale Green", Host.Prefab (() => {
 			GameObject ball = Go ("Ball", null, 0, 0, 0, "ball").Box (0.4f);
@@ -226,12 +227,40 @@ public class ModesTests : GameTest
 	[Fact]
 	public void ReadyToSwipe_ATargetTooCloseIsMovedInFrontOfTheBall ()
 	{
-		Rework (1);
+		Rework (1, 1, () => {
+			GameObject ground = Go ("ground", null, 0, -0.6f, 5).Box ();
+			ground.transform.localScale = new Vector3 (20, 0.2f, 40);
+		});
 		EventManager.KickOffButton ();
 		GameObject ball = PooledBall;
-		Vector2 from = Host.ScreenPoint (ball);
-		Host.Drag (from, from + new Vector2 (0, 30), 10);
+		Assert.Equal (5f, ball.transform.position.z, 3);
+		Vector2 at = Host.ScreenPoint (ball);
+		Host.Drag (at - new Vector2 (0, 120), at - new Vector2 (0, 20), 10);
 		Assert.False (ball.GetComponent<Rigidbody> ().isKinematic);
 		Assert.True (ball.GetComponent<Rigidbody> ().velocity.z > 5f);
+	}
+
+	[Fact]
+	public void BallLaunched_APooledBallCurvesAgainWhenItComesBack ()
+	{
+		Host.RegisterScene ("boot", Scenes.Essentials);
+		Load ("boot");
+		Controller.stage = 7;
+		Rework (1);
+		EventManager.KickOffButton ();
+		List<GameObject> kicked = new List<GameObject> ();
+		for (int kick = 1; kick <= 11; kick++) {
+			GameObject ball = PooledBall;
+			kicked.Add (ball);
+			Vector2 at = Host.ScreenPoint (ball);
+			DragPath (at, at + new Vector2 (-40, 60), Host.ScreenPoint (Find ("wall")) + new Vector2 (0, 100));
+			Host.Step (3);
+			float vx = ball.GetComponent<Rigidbody> ().velocity.x;
+			Host.Run (0.3f);
+			Assert.True (ball.GetComponent<Rigidbody> ().velocity.x > vx + 0.3f, "kick " + kick + " did not curve");
+			RunUntil (() => !ball.activeSelf, 5);
+			Host.Step (3);
+		}
+		Assert.Same (kicked [0], kicked [10]);
 	}
 }
