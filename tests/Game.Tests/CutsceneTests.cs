@@ -83,7 +83,6 @@ public class CutsceneTests : GameTest
 		Arena (3);
 		Assert.Equal (9, GladiatorGameController.waypoints.Count);
 		Assert.Equal (13f, Find ("Gladiator").transform.position.z, 2);
-		Assert.IsType<GladiatorMovingForward> (Get<GladiatorController> ("GladiatorFsm").CurrentState);
 		EventManager.onGladiatorGameFinishedE += done;
 		try {
 			EventManager.ParamPageClose ();

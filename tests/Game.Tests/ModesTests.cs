@@ -184,7 +184,6 @@ public class ModesTests : GameTest
 			Host.Drag (Host.ScreenPoint (first), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").First ()), 20);
 			Assert.False (first.GetComponent<Rigidbody> ().isKinematic);
 			RunUntil (() => !first.activeSelf, 3);
-			System.Console.WriteLine ("BALLS " + string.Join (";", GameObject.FindGameObjectsWithTag ("ball").Select (b => b.name + b.GetHashCode () + b.transform.position + ((FSMSystem)b.GetComponent<BallController> ()).CurrentState + " parent " + b.transform.parent.name)));
 			Assert.Equal (new Vector3 (0, 0, 0), PooledBall.transform.position);
 			Host.Step (2);
 			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").Last ()), 20);
@@ -210,7 +209,6 @@ public class ModesTests : GameTest
 			EventManager.KickOffButton ();
 			EventManager.KickOffButton ();
 			Host.Run (2.05f);
-			System.Console.WriteLine ("COUNTS " + string.Join (",", counts));
 			Assert.Equal (58, counts.Last ());
 			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (Find ("can")), 20);
 			Host.Run (2f);

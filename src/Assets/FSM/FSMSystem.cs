@@ -7,8 +7,6 @@ public class FSMSystem : MonoBehaviour
 	private List<FSMState> states = new List<FSMState>();
 	private FSMState currentState;
 
-	public FSMState CurrentState { get { return currentState; } }
-
 	public void AddState(FSMState state)
 	{
 		if (state != null && !states.Contains(state))
@@ -30,10 +28,7 @@ public class FSMSystem : MonoBehaviour
 	protected void Update()
 	{
 		if (currentState != null)
-		{
-			currentState.Reason();
 			currentState.OnUpdate();
-		}
 	}
 
 	protected void FixedUpdate()

@@ -3,10 +3,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class AudioObject : MonoBehaviour
-{
-	public string audioID;
-}
+public class AudioObject : MonoBehaviour { }
 
 public class AudioController : MonoBehaviour
 {

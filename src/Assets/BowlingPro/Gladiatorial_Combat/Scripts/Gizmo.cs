@@ -3,9 +3,4 @@ using UnityEngine;
 public class Gizmo : MonoBehaviour {
 
 	public Color color = Color.white;
-
-	void OnDrawGizmos ()
-	{
-		Gizmos.color = color;
-	}
 }
