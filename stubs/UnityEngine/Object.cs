@@ -110,7 +110,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine (IEnumerator routine) { return World.Start (this, routine, null); }
 		public Coroutine StartCoroutine (string methodName, object value)
 		{
-			object r = Messages.Call (this, methodName, value, true);
+			object r = Messages.Call (this, methodName, value);
 			return r is IEnumerator ? World.Start (this, (IEnumerator)r, methodName) : null;
 		}
 		public Coroutine StartCoroutine (string methodName) { return StartCoroutine (methodName, null); }

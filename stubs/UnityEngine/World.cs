@@ -139,7 +139,7 @@ namespace UnityEngine
 			Each ("Update");
 			foreach (Pending p in invokes.Where (p => p.time <= Time.time).ToList ()) {
 				invokes.Remove (p);
-				if (!p.mb.destroyed) Messages.Call (p.mb, p.name, null, false);
+				if (!p.mb.destroyed) Messages.Call (p.mb, p.name, null);
 			}
 			foreach (Coroutine c in coroutines.ToList ()) {
 				if (c.done || c.startFrame == frame || !coroutines.Contains (c)) continue;
@@ -266,11 +266,11 @@ namespace UnityEngine
 		// Calls the message if the behaviour has it; a handler that returns IEnumerator runs as a coroutine.
 		internal static void Send (MonoBehaviour mb, string name, object arg)
 		{
-			object r = Call (mb, name, arg, false);
+			object r = Call (mb, name, arg);
 			if (r is IEnumerator) World.Start (mb, (IEnumerator)r, null);
 		}
 
-		internal static object Call (MonoBehaviour mb, string name, object arg, bool rawResult)
+		internal static object Call (MonoBehaviour mb, string name, object arg)
 		{
 			MethodInfo m = Find (mb.GetType (), name, arg != null);
 			if (m == null) return null;
