@@ -136,7 +136,7 @@ public class CutsceneTests : GameTest
 		Host.RegisterScene ("TorrazoComic", ComicScene<ComicController>);
 		Host.RegisterScene ("TorrazoComic 2", ComicScene<Comic2Controller>);
 		Host.RegisterScene ("TorrazoComic 3", ComicScene<Comic3Controller>);
-		Host.RegisterScene ("comic1", ComicScene<Comic1Controller>);
+		Host.RegisterScene ("TorrazoComic 1", ComicScene<Comic1Controller>);
 		Host.RegisterScene ("level_corner_stadium", Scenes.Essentials);
 		Load ("testMap");
 		Controller.factsEnable = false;
@@ -156,7 +156,8 @@ public class CutsceneTests : GameTest
 		RunUntil (() => Application.loadedLevelName == "TorrazoComic 3", 2);
 		RunUntil (() => Application.loadedLevelName == "level_jersey_1", 25);
 
-		Load ("comic1");
+		EventManager.ChangeLevel ("level_2_1", 2, 1, 0);
+		RunUntil (() => Application.loadedLevelName == "TorrazoComic 1", 2);
 		RunUntil (() => Application.loadedLevelName == "level_corner_stadium", 25);
 		Assert.Equal (2, Controller.level);
 

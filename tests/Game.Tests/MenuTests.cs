@@ -162,17 +162,10 @@ public class MenuTests : GameTest
 	{
 		TestScenes.Story ();
 		Load ("testMap");
-		bool? locked = null;
-		EventManager.MapNotifHandler notif = (enable, stars) => locked = enable;
-		EventManager.onMapNotifLoadE += notif;
-		try {
-			Host.Tap (Find ("stage_1_4"));
-			Assert.True (locked);
-			Host.Tap (Find ("stage_1_2"));
-			Assert.False (locked);
-		} finally {
-			EventManager.onMapNotifLoadE -= notif;
-		}
+		Host.Tap (Find ("stage_1_4"));
+		Assert.Equal ("Get 4 stars\nto unlock", Get<tk2dTextMesh> ("text_notif").shownText);
+		Host.Tap (Find ("stage_1_2"));
+		Assert.Null (Find ("mapNotif"));
 		Assert.Equal ("run", Get<tk2dSpriteAnimator> ("TorrazoRun").CurrentClip.name);
 		RunUntil (() => Find ("Briefing").transform.localPosition == Vector3.zero);
 		Assert.Equal (-5f + 10f * 0.11f, Find ("TorrazoRun").transform.position.x, 2);
@@ -301,6 +294,21 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Briefing_KickOffWorksInTheNextBriefingAfterALockedChallenge ()
+	{
+		TestScenes.Story ();
+		Load ("testMap");
+		EventManager.BriefingLoad ();
+		Host.Tap (Find ("buttonSilver").transform.GetChild (0).gameObject);
+		Host.PressKey (KeyCode.Escape);
+		Controller.stage = 2;
+		EventManager.BriefingLoad ();
+		Host.Tap (Find ("buttonKickOff"));
+		Host.Run (0.5f);
+		Assert.Equal ("level_1_2", Controller.nextScene);
+	}
+
+	[Fact]
 	public void J14_Notifications_OpenPauseAndCloseOrQuit ()
 	{
 		Host.RegisterScene ("notif", () => {
@@ -335,10 +343,9 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J14_PostingNotification_ShowsProgressAndResult ()
+	public void J14_PostingFromTheSummary_ShowsProgressThenTheFailure ()
 	{
-		Host.RegisterScene ("post", () => {
-			Scenes.Essentials ();
+		Play (1, 1, 0, () => Scenes.Button ("btnPost", Find ("anchorSummary"), Find ("GUI"), "PostToSocialMedia"), () => {
 			GameObject page = Scenes.Go ("NotificationPage");
 			foreach (string name in new[] { "notificationTitleName", "notificationText" }) Scenes.Text (name, page);
 			Scenes.Sprite ("notificationImage", page);
@@ -347,15 +354,16 @@ public class MenuTests : GameTest
 			Scenes.Go ("menuNotif").AddComponent<MainMenuNotificationController> ();
 			Scenes.Go ("abstractNotif").AddComponent<NotificationAbstract> ();
 		});
-		Load ("post");
 		Assert.Equal (2000f, Find ("NotificationPage").transform.localPosition.x);
-		EventManager.TryPost ("facebook");
+		EventManager.GameOverNotif (true);
+		Host.Tap (Find ("btnPost"));
 		Assert.Equal (387f, Find ("NotificationPage").transform.localPosition.x);
 		Assert.Equal ("Posting to\nFacebook ...", Get<tk2dTextMesh> ("notificationText").shownText);
 		Assert.Equal ("item_like", Get<tk2dSprite> ("notificationImage").CurrentSpriteName);
 		Assert.Null (Find ("buttonNotificationYes"));
-		EventManager.PostNotification (0, false);
+		Host.Step ();
 		Assert.Equal ("Sorry", Get<tk2dTextMesh> ("notificationTitleName").shownText);
+		Assert.Equal ("Post\nFailed", Get<tk2dTextMesh> ("notificationText").shownText);
 		Assert.NotNull (Find ("buttonNotificationYes"));
 	}
 }

@@ -36,7 +36,7 @@ public class ModesTests : GameTest
 		return counts;
 	}
 
-	void Mini (bool coin)
+	void Mini (bool coin, int cans = 1)
 	{
 		Host.RegisterScene ("mini", () => {
 			Essentials ();
@@ -47,10 +47,10 @@ public class ModesTests : GameTest
 			mini.particle = Go ("particle");
 			mini.wall = Go ("wall", null, 0, 5, 40).Box (60);
 			GameObject level = Go ("Level");
-			Target ("can", level, -1.5f, 0.5f, 6);
+			for (int i = 0; i < cans; i++) Target ("can", level, i * 3 - 1.5f, 0.5f, 6);
 			RandomSpawn spawn = Go ("spawner").AddComponent<RandomSpawn> ();
 			spawn.level = level;
-			spawn.targetLimit = 1;
+			spawn.targetLimit = cans;
 			if (coin) Go ("coin", null, 1.5f, 2, 9, "coin").Box (1, true);
 			Text ("textScore").gameObject.AddComponent<ScoreLevelController> ();
 		});
@@ -80,6 +80,22 @@ public class ModesTests : GameTest
 			EventManager.onKickAttemptUpdateE -= kicks;
 			EventManager.onGameOverE -= over;
 		}
+	}
+
+	[Fact]
+	public void MiniGame_GoesOnWhileTargetsStand ()
+	{
+		bool? passed = null;
+		EventManager.onGameOverE += p => passed = p;
+		Mini (false, 2);
+		Kick (TargetAt (-1.5f, 6));
+		Host.Run (1.5f);
+		Host.Tap (new Vector2 (50, 700));
+		Assert.Null (passed);
+		Kick (TargetAt (1.5f, 6));
+		Host.Run (1.5f);
+		Host.Tap (new Vector2 (50, 700));
+		Assert.Equal (true, passed);
 	}
 
 	[Fact]

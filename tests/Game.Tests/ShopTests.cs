@@ -95,7 +95,7 @@ public class ShopTests : GameTest
 		OpenShop (0);
 		Host.Tap (Find ("btnNext"));
 		Host.Run (1.1f);
-		Assert.Equal ("Coins", Shown ("currentCategory"));
+		Assert.Equal ("Special Balls", Shown ("currentCategory"));
 		Select (12);
 		Assert.Equal ("Get", Shown ("actionText"));
 		Host.Tap (Find ("btnItemAction"));

@@ -46,6 +46,11 @@ public static class TestScenes
 		TorrazoAnimationController animation = Go ("TorrazoAnimation").AddComponent<TorrazoAnimationController> ();
 		animation.pathBrazil = new[] { Go ("brazil_0", null, -5, 0, 0).transform, Go ("brazil_1", null, 5, 0, 0).transform };
 
+		MapNotifController notice = Go ("MapNotif", layer).AddComponent<MapNotifController> ();
+		notice.notif = Go ("mapNotif", notice.gameObject);
+		notice.text_notif = Text ("text_notif", notice.notif);
+		notice.notif.SetActive (false);
+
 		Briefing (layer);
 	}
 

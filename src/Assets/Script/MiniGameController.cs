@@ -507,7 +507,7 @@ public class MiniGameController : MonoBehaviour {
     }
 
     private int CountTarget() {
-        int total = 0;
+        int total = GameObject.FindGameObjectsWithTag("target").Length;
         return total;
     }
 

@@ -1,6 +1,8 @@
 // Stand-ins for the game's online services, which are not rebuilt: AdsManager (ads), MatchmakingController
-// (multiplayer) and SocialController (Facebook posting). Each logs what it was asked and reaches no network.
+// (multiplayer) and SocialController (Facebook posting). Each logs what it was asked and reaches no network:
+// a Facebook post shows the game's posting notice (EventManager.TryPost) and, a frame later, fails.
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class AdsManager : MonoBehaviour
@@ -24,7 +26,25 @@ public class MatchmakingController : MonoBehaviour
 public class SocialController : MonoBehaviour
 {
 	static SocialController instance;
-	public static readonly List<string> Posts = new List<string> ();
-	public static SocialController Instance { get { if (instance == null) instance = new SocialController (); return instance; } }
-	public void PostToFacebook (string message) { Posts.Add (message); Debug.Log ("Social: post to Facebook (no network here): " + message); }
+	public static SocialController Instance {
+		get {
+			if (instance == null) {
+				GameObject go = new GameObject ("SocialController");
+				DontDestroyOnLoad (go);
+				instance = go.AddComponent<SocialController> ();
+			}
+			return instance;
+		}
+	}
+	public void PostToFacebook (string message)
+	{
+		Debug.Log ("Social: post to Facebook (no network here): " + message);
+		EventManager.TryPost ("facebook");
+		StartCoroutine (PostFailed ());
+	}
+	IEnumerator PostFailed ()
+	{
+		yield return null;
+		EventManager.PostNotification (0, false);
+	}
 }

@@ -88,6 +88,7 @@ public class BriefingController : MonoBehaviour {
 		ChangeText(stageTitle, Localization.instance.Get("stageTitle_" + chapter + "_" + stage).Replace("\\n", "\n"));
 		
 		activeChallenge = 0;
+		kickOffEnable = true;
 		tutorialBalloon.SetActiveRecursively(false);
 		lockedBalloon.SetActiveRecursively(false);
 		SetScreenShot();

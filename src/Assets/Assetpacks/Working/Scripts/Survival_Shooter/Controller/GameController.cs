@@ -372,7 +372,15 @@ private void OnChangeLevel(object vals){
 	    case 2:
 	        switch (this.stage) {
 	        case 1:
-	            nextScene = "level_corner_stadium";
+				if(comicItalyEnable && this.challenge == 0) {
+					comicItalyEnable = false;
+					EventManager.OnSaveProgress();
+					nextScene = "TorrazoComic 1";
+				} else {
+	            	nextScene = "level_corner_stadium";
+	            	comicItalyEnable = true;
+					EventManager.OnSaveProgress();
+	            }
 	            break;
 	        case 2:
 	            nextScene = "level_penalty_stadium_italy_1";
