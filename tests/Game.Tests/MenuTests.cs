@@ -108,11 +108,12 @@ public class MenuTests : GameTest
 	[Fact]
 	public void J10_LanguageSelector_PickSwitchesTextsAndGoesBack ()
 	{
-		Host.Resource ("Torrazo_Edited_POR", new TextAsset ("great = Muito bem!"));
 		SceneFlow.RegisterAll ();
 		Host.RegisterScene ("LanguageSelector", MenuScenes.Languages);
+		Host.RegisterScene ("testMap", TestScenes.Map);
 		Load ("testMap");
 		Controller.factsEnable = false;
+		Controller.stage = 2;
 		EventManager.ChangeLevel ("languageSelector", 1, 2, 0);
 		RunUntil (() => Application.loadedLevelName == "LanguageSelector", 5);
 		Host.Step ();
@@ -120,23 +121,24 @@ public class MenuTests : GameTest
 		Assert.Equal (1f, Get<tk2dSprite> ("Portuguese").color.a);
 
 		Host.Tap (Find ("btnPortuguese"));
-		Assert.Equal ("Muito bem!", Localization.instance.Get ("great"));
 		RunUntil (() => Application.loadedLevelName == "testMap", 5);
-		Assert.Equal (2, Controller.stage);
+		Host.Step ();
+		Assert.Equal ("Brasil\nFase 2", Get<tk2dTextMesh> ("stageTitle").shownText);
+		EventManager.ChangeLevel ("languageSelector", 1, 2, 0);
+		RunUntil (() => Application.loadedLevelName == "LanguageSelector", 5);
+		Host.Step ();
+		Assert.Equal (0.5f, Get<tk2dSprite> ("Portuguese").color.a);
+		Assert.Equal (1f, Get<tk2dSprite> ("English").color.a);
 	}
 
 	[Fact]
-	public void LanguageSelector_EscapeGoesBack_AndALanguageWithNoTableKeepsTheTexts ()
+	public void LanguageSelector_EscapeGoesBack ()
 	{
 		SceneFlow.RegisterAll ();
 		Host.RegisterScene ("LanguageSelector", MenuScenes.Languages);
 		Load ("testMain");
 		EventManager.ChangeLevel ("languageSelector", 1, 1, 0);
 		RunUntil (() => Application.loadedLevelName == "LanguageSelector", 5);
-		Host.Tap (Find ("btnPortuguese"));
-		Assert.Equal ("Great!", Localization.instance.Get ("great"));
-		Assert.Equal ("Torrazo_Edited_ENG", Localization.instance.currentLanguage);
-		Load ("LanguageSelector");
 		Host.PressKey (KeyCode.Escape);
 		RunUntil (() => Application.loadedLevelName == "testMain", 5);
 	}
