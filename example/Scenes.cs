@@ -16,8 +16,6 @@ public static class Scenes
 		return go;
 	}
 
-	public static T Add<T> (this GameObject go) where T : Component { return go.AddComponent<T> (); }
-
 	public static GameObject Box (this GameObject go, float size = 1f, bool trigger = false)
 	{
 		BoxCollider box = go.AddComponent<BoxCollider> ();

@@ -40,15 +40,14 @@ namespace UnityEngine
 	public sealed class Input
 	{
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), up = new HashSet<KeyCode> ();
-		internal static bool pointerHeld, pointerDown, pointerUp;
+		internal static bool pointerDown, pointerUp;
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKey (KeyCode key) { return held.Contains (key); }
 		public static bool GetKeyUp (KeyCode key) { return up.Contains (key); }
-		public static bool GetMouseButton (int button) { return button == 0 && pointerHeld; }
 		public static bool GetMouseButtonDown (int button) { return button == 0 && pointerDown; }
 		public static bool GetMouseButtonUp (int button) { return button == 0 && pointerUp; }
 		internal static void EndFrame () { up.Clear (); pointerDown = pointerUp = false; }
-		internal static void Reset () { EndFrame (); held.Clear (); pointerHeld = false; mousePosition = Vector3.zero; }
+		internal static void Reset () { EndFrame (); held.Clear (); mousePosition = Vector3.zero; }
 	}
 
 	public sealed class Screen
@@ -134,7 +133,7 @@ namespace UnityEngine
 				if (c.Bounds ().Intersect (ray, out d) && d <= best) {
 					best = d;
 					found = true;
-					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint (d) };
+					hitInfo = new RaycastHit { collider = c, point = ray.GetPoint (d) };
 				}
 			}
 			return found;
@@ -282,8 +281,6 @@ namespace UnityEngine
 			switch (mode) {
 			case ForceMode.Force: acceleration += force / mass; break;
 			case ForceMode.Acceleration: acceleration += force; break;
-			case ForceMode.Impulse: velocity += force / mass; break;
-			case ForceMode.VelocityChange: velocity += force; break;
 			}
 		}
 		public void AddForce (Vector3 force) { AddForce (force, ForceMode.Force); }
@@ -378,11 +375,6 @@ namespace UnityEngine
 			float z = Math.Abs (l.z) < 1e-6f ? 1e-6f : l.z;
 			return new Vector3 ((l.x / (z * Tan * Aspect) + 1f) / 2f, (l.y / (z * Tan) + 1f) / 2f, l.z);
 		}
-		public Vector3 WorldToScreenPoint (Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint (position);
-			return new Vector3 (v.x * Screen.width, v.y * Screen.height, v.z);
-		}
 		Vector3 Direction (Vector3 screen)
 		{
 			float x = (screen.x / Screen.width * 2f - 1f) * Tan * Aspect, y = (screen.y / Screen.height * 2f - 1f) * Tan;
@@ -406,21 +398,18 @@ namespace UnityEngine
 	public sealed class GUITexture : GUIElement
 	{
 		public Rect pixelInset { get; set; }
-		public Texture texture { get; set; }
 	}
 
 	// ---------------------------------------------------------------- attributes and enums
 	[AttributeUsage (AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class HideInInspector : Attribute { }
-	[AttributeUsage (AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public sealed class SerializeField : Attribute { }
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
 		internal readonly Type type;
 		public RequireComponent (Type requiredComponent) { type = requiredComponent; }
 	}
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119 }
+	public enum ForceMode { Force = 0, Acceleration = 5 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+	public enum KeyCode { Escape = 27, A = 97, D = 100, S = 115, W = 119 }
 }

@@ -2,6 +2,7 @@
 // example use it, and nothing in the game does.
 //   Host.Reset ()                      empty world, time 0, no input, Random seeded 0, no scenes, no
 //                                      subscribers left on the scripts' static events (a new start)
+//   Host.Resetting                     raised by Reset: the package stand-ins clear their own state
 //   Host.RegisterScene (name, build)   what Application.LoadLevel (name) builds (a later one replaces it); index = registration order
 //   Host.Build (build)                 build objects as one scene load (all exist before any Awake)
 //   Host.Prefab (build)                objects made outside the scene (never found or updated)
@@ -19,8 +20,11 @@ namespace UnityEngine
 {
 	public static class Host
 	{
+		public static event Action Resetting;
+
 		public static void Reset ()
 		{
+			if (Resetting != null) Resetting ();
 			World.Reset ();
 			ClearStaticEvents ();
 			Time.Reset ();
@@ -75,9 +79,9 @@ namespace UnityEngine
 		public static void Step (int frames = 1) { for (int i = 0; i < frames; i++) World.Frame (); }
 		public static void Run (float seconds) { Step ((int)Math.Ceiling (seconds / Time.FrameTime - 1e-3)); }
 
-		public static void PointerDown (Vector2 pos) { Input.mousePosition = pos; Input.pointerHeld = Input.pointerDown = true; }
+		public static void PointerDown (Vector2 pos) { Input.mousePosition = pos; Input.pointerDown = true; }
 		public static void PointerMove (Vector2 pos) { Input.mousePosition = pos; }
-		public static void PointerUp (Vector2 pos) { Input.mousePosition = pos; Input.pointerHeld = false; Input.pointerUp = true; }
+		public static void PointerUp (Vector2 pos) { Input.mousePosition = pos; Input.pointerUp = true; }
 		public static void Tap (Vector2 pos) { PointerDown (pos); Step (); PointerUp (pos); Step (); }
 		public static void Tap (GameObject go) { Tap (ScreenPoint (go)); }
 		public static void Drag (Vector2 from, Vector2 to, int frames)

@@ -120,7 +120,7 @@ namespace UnityEngine
 			return v + q.w * t + Vector3.Cross (u, t);
 		}
 
-		public override string ToString () { return eulerAngles.ToString (); }
+		public override string ToString () { return string.Format ("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	public struct Color
@@ -162,7 +162,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
@@ -173,9 +172,7 @@ namespace UnityEngine
 		{
 			switch (layerName) {
 			case "Default": return 0;
-			case "TransparentFX": return 1;
 			case "Ignore Raycast": return 2;
-			case "Water": return 4;
 			default: return -1;
 			}
 		}

@@ -77,9 +77,7 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Rigidbody rigidbody { get { return go.GetComponent<Rigidbody> (); } }
 		public Renderer renderer { get { return go.GetComponent<Renderer> (); } }
-		public Collider collider { get { return go.GetComponent<Collider> (); } }
 		public T GetComponent<T> () where T : Component { return go.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T GetComponentInChildren<T> () where T : Component { return go.GetComponentInChildren<T> (); }
 		public T[] GetComponentsInChildren<T> () where T : Component { return go.GetComponentsInChildren<T> (); }
 		public T[] GetComponents<T> () where T : Component { return go.GetComponents<T> (); }

@@ -300,7 +300,7 @@ namespace UnityEngine
 		static bool IsSerialized (FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-			return f.IsPublic || f.IsDefined (typeof (SerializeField), true);
+			return f.IsPublic;
 		}
 
 		static bool IsUserClass (Type t)

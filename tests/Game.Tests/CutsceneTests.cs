@@ -6,13 +6,10 @@ using static Scenes;
 // J29 to J34: tutorial, gladiator, comics, credits and ending, facts and trivia, small components.
 public class CutsceneTests : GameTest
 {
-	static string Shown (string name) { return Get<tk2dTextMesh> (name).shownText; }
-
 	[Fact]
 	public void J29_Tutorial_TeachesTheKickThenTheCurveThenTheBriefing ()
 	{
 		bool? passed = null;
-		EventManager.GameOverHandler over = p => passed = p;
 		TutorialController tutorial = null;
 		Play (1, 1, 0, () => {
 			tutorial.targets.Add (Go ("tutSpot1", GameObject.Find ("Level"), -2.5f, 2.2f, 11));
@@ -26,27 +23,23 @@ public class CutsceneTests : GameTest
 			Go ("bgTuts");
 			Go ("textBox");
 		}, () => tutorial = Go ("Tutorial").AddComponent<TutorialController> ());
-		EventManager.onGameOverE += over;
-		try {
-			Host.Step (3);
-			Assert.Equal ("Drag the ball\nto shoot", Shown ("tutorialText"));
-			Kick (GameObject.Find ("bottle(Clone)"));
-			Assert.Equal ("", Shown ("tutorialText"));
-			RunUntil (() => Find ("tutorialText") && Shown ("tutorialText") == "Good job!\nKeep kicking", 6);
-			RunUntil (() => Shown ("tutorialText") == "Swipe in a curve\nto bend the ball", 2);
-			GameObject bottle = GameObject.Find ("bottle(Clone)");
-			Assert.Equal (2.5f, bottle.transform.position.x);
-			Vector2 ball = Host.ScreenPoint (Find ("Ball"));
-			DragPath (ball, ball + new Vector2 (-40, 60), Host.ScreenPoint (bottle));
-			RunUntil (() => Shown ("tutorialText") == "Great!", 6);
-			RunUntil (() => Shown ("tutorialText") == "Hold to see\nhow to play", 2);
-			Assert.NotNull (Find ("briefChallenge"));
-			Assert.Equal (750f, Get<tk2dSlicedSprite> ("tutTextBox").dimensions.y);
-			Host.Tap (new Vector2 (50, 700));
-			RunUntil (() => passed != null, 1);
-		} finally {
-			EventManager.onGameOverE -= over;
-		}
+		EventManager.onGameOverE += p => passed = p;
+		Host.Step (3);
+		Assert.Equal ("Drag the ball\nto shoot", Shown ("tutorialText"));
+		Kick (GameObject.Find ("bottle(Clone)"));
+		Assert.Equal ("", Shown ("tutorialText"));
+		RunUntil (() => Find ("tutorialText") && Shown ("tutorialText") == "Good job!\nKeep kicking", 6);
+		RunUntil (() => Shown ("tutorialText") == "Swipe in a curve\nto bend the ball", 2);
+		GameObject bottle = GameObject.Find ("bottle(Clone)");
+		Assert.Equal (2.5f, bottle.transform.position.x);
+		Vector2 ball = Host.ScreenPoint (Find ("Ball"));
+		DragPath (ball, ball + new Vector2 (-40, 60), Host.ScreenPoint (bottle));
+		RunUntil (() => Shown ("tutorialText") == "Great!", 6);
+		RunUntil (() => Shown ("tutorialText") == "Hold to see\nhow to play", 2);
+		Assert.NotNull (Find ("briefChallenge"));
+		Assert.Equal (750f, Get<tk2dSlicedSprite> ("tutTextBox").dimensions.y);
+		Host.Tap (new Vector2 (50, 700));
+		RunUntil (() => passed != null, 1);
 		Assert.True (passed);
 		Assert.Null (Find ("briefChallenge"));
 	}
@@ -79,22 +72,17 @@ public class CutsceneTests : GameTest
 	public void J30_Gladiator_StepsForwardRowByRowAndFinishesTheGameAtTheLastRow ()
 	{
 		int finished = 0;
-		EventManager.GladiatorGameHandler done = () => finished++;
 		Arena (3);
 		Assert.Equal (9, GladiatorGameController.waypoints.Count);
 		Assert.Equal (13f, Find ("Gladiator").transform.position.z, 2);
-		EventManager.onGladiatorGameFinishedE += done;
-		try {
-			EventManager.ParamPageClose ();
-			Host.Run (1.1f);
-			Assert.Equal ("walking", Get<tk2dSpriteAnimator> ("Gladiator").CurrentClip.name);
-			Assert.Contains (GladiatorGameController.waypoints, w => w.IsActive);
-			Host.Step (2);
-			Assert.Contains (Find ("line0").GetComponentsInChildren<Gizmo> ().Concat (Find ("line2").GetComponentsInChildren<Gizmo> ()), g => g.color == Color.blue);
-			RunUntil (() => finished == 1, 8);
-		} finally {
-			EventManager.onGladiatorGameFinishedE -= done;
-		}
+		EventManager.onGladiatorGameFinishedE += () => finished++;
+		EventManager.ParamPageClose ();
+		Host.Run (1.1f);
+		Assert.Equal ("walking", Get<tk2dSpriteAnimator> ("Gladiator").CurrentClip.name);
+		Assert.Contains (GladiatorGameController.waypoints, w => w.IsActive);
+		Host.Step (2);
+		Assert.Contains (Find ("line0").GetComponentsInChildren<Gizmo> ().Concat (Find ("line2").GetComponentsInChildren<Gizmo> ()), g => g.color == Color.blue);
+		RunUntil (() => finished == 1, 8);
 		Assert.Equal (7f, Find ("Gladiator").transform.position.z, 2);
 	}
 
@@ -292,7 +280,7 @@ public class CutsceneTests : GameTest
 		Assert.False (Get<MeshRenderer> ("info").enabled);
 		Host.Tap (Find ("other"));
 		Assert.Contains ("Log: other", Host.Log);
-		Assert.Contains ("Log: (1.0, 2.0, 3.0) (0.0, 0.0, 0.0)", Host.Log);
+		Assert.Contains ("Log: (1.0, 2.0, 3.0) (0.0, 0.0, 0.0, 1.0)", Host.Log);
 		Assert.Empty (Host.Errors);
 	}
 }

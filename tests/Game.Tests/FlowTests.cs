@@ -75,11 +75,11 @@ public class FlowTests : GameTest
 	public void ChangeLevel_ShowsFactsOrTriviaOnlyOnce ()
 	{
 		Start ("level_1_3");
-		int ads = AdsManager.Requests.Count;
+		int log = Host.Log.Count;
 		Assert.Contains (ChangeTo ("level_1_3", 1, 3, 0), new[] { "TorrazoFacts", "TorrazoTrivia" });
 		Assert.Equal ("level_1_3", ChangeTo ("level_1_3", 1, 3, 0));
 		Assert.Equal ("testMap", ChangeTo ("main", 1, 3, 0));
-		Assert.Equal (ads + 1, AdsManager.Requests.Count);
+		Assert.Single (Host.Log.Skip (log), l => l.Contains ("AdsManager: display ads"));
 	}
 
 	[Fact]
@@ -192,11 +192,11 @@ public class FlowTests : GameTest
 		Load ("level_2_4", 1);
 		Controller.level = 2; Controller.stage = 4;
 		Host.Step ();
-		Assert.Equal ("Music_Mafia", AudioController.CurrentMusic);
-		AudioController.Played.Clear ();
+		Assert.True (AudioController.IsPlaying ("Music_Mafia"));
+		int log = Host.Log.Count;
 		EventManager.BallLaunch ();
 		EventManager.BallCoin (Scenes.Go ("coin", null, 0, 0, 0, "coin").Box ().GetComponent<Collider> ());
-		Assert.Equal (new[] { "Sound_Ball_Kick", "Sound_Coin" }, AudioController.Played);
+		Assert.Equal (new[] { "Log: Audio: play Sound_Ball_Kick", "Log: Audio: play Sound_Coin" }, Host.Log.Skip (log));
 	}
 
 	[Fact]

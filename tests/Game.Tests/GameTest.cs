@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 
 	protected static GameObject Find (string name) { return GameObject.Find (name); }
 	protected static T Get<T> (string name) where T : Component { return GameObject.Find (name).GetComponent<T> (); }
+	protected static string Shown (string name) { return Get<tk2dTextMesh> (name).shownText; }
 	protected static GameData Data { get { return GameObject.FindWithTag ("Game Data").GetComponent<GameData> (); } }
 
 	// Loads a scene as Application.LoadLevel does, and runs its first frames.

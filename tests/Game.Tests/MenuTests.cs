@@ -89,7 +89,7 @@ public class MenuTests : GameTest
 		Host.Tap (Find ("btnSound"));
 		Assert.False (Controller.isSoundOn);
 		Host.Tap (Find ("btnMulti"));
-		Assert.Contains ("ShowMatchmakingDashboard", MatchmakingController.Requests);
+		Assert.Contains (Host.Log, l => l.Contains ("Matchmaking: show dashboard"));
 
 		Host.PressKey (KeyCode.Escape);
 		Assert.Equal ("Quit game?", Get<tk2dTextMesh> ("notificationText").shownText);
@@ -316,19 +316,14 @@ public class MenuTests : GameTest
 		Host.RegisterScene ("notif", () => {
 			Scenes.Essentials ();
 			MenuScenes.Notification ();
-			GameObject page = Scenes.Go ("NotificationPage");
+			Scenes.Go ("NotificationPage");
 			Scenes.Go ("post").AddComponent<MainMenuNotificationController> ();
 		});
 		Load ("notif");
 		Assert.Null (Find ("notificationText"));
 		bool paused = false;
-		EventManager.ParamPageOpenHandler open = () => paused = true;
-		EventManager.onParamPageOpenE += open;
-		try {
-			EventManager.OpenNotification ("close", "Hello", true, false, "item_like");
-		} finally {
-			EventManager.onParamPageOpenE -= open;
-		}
+		EventManager.onParamPageOpenE += () => paused = true;
+		EventManager.OpenNotification ("close", "Hello", true, false, "item_like");
 		Assert.True (paused);
 		Assert.Equal ("Hello", Get<tk2dTextMesh> ("notificationText").shownText);
 		Assert.Equal ("item_like", Get<tk2dSprite> ("notificationImage").CurrentSpriteName);

@@ -8,8 +8,6 @@ using static Scenes;
 // small components.
 public class ModesTests : GameTest
 {
-	static string Shown (string name) { return Get<tk2dTextMesh> (name).shownText; }
-
 	// A ball at the origin as the classic stages have it.
 	static GameObject Ball ()
 	{
@@ -28,11 +26,10 @@ public class ModesTests : GameTest
 		return t;
 	}
 
-	static List<int> Recorder (out EventManager.KickAttemptUpdateHandler handler)
+	static List<int> Recorder ()
 	{
 		List<int> counts = new List<int> ();
-		handler = c => counts.Add (c);
-		EventManager.onKickAttemptUpdateE += handler;
+		EventManager.onKickAttemptUpdateE += c => counts.Add (c);
 		return counts;
 	}
 
@@ -60,26 +57,19 @@ public class ModesTests : GameTest
 	[Fact]
 	public void J26_MiniGame_CountsTheKickScoresTheHitAndEndsAfterTheReset ()
 	{
-		EventManager.KickAttemptUpdateHandler kicks;
-		List<int> counts = Recorder (out kicks);
+		List<int> counts = Recorder ();
 		bool? passed = null;
-		EventManager.GameOverHandler over = p => passed = p;
-		EventManager.onGameOverE += over;
-		try {
-			Mini (false);
-			Assert.Equal (10, counts.Last ());
-			Kick (Find ("can"));
-			Assert.Equal (9, counts.Last ());
-			Host.Run (1.1f);
-			Assert.Equal ("100", Shown ("textScore"));
-			Host.Tap (new Vector2 (50, 700));
-			Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
-			Assert.Equal (true, passed);
-			Assert.Equal ("325", Shown ("textScore"));
-		} finally {
-			EventManager.onKickAttemptUpdateE -= kicks;
-			EventManager.onGameOverE -= over;
-		}
+		EventManager.onGameOverE += p => passed = p;
+		Mini (false);
+		Assert.Equal (10, counts.Last ());
+		Kick (Find ("can"));
+		Assert.Equal (9, counts.Last ());
+		Host.Run (1.1f);
+		Assert.Equal ("100", Shown ("textScore"));
+		Host.Tap (new Vector2 (50, 700));
+		Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
+		Assert.Equal (true, passed);
+		Assert.Equal ("325", Shown ("textScore"));
 	}
 
 	[Fact]
@@ -126,30 +116,25 @@ public class ModesTests : GameTest
 			net.AddComponent<Rigidbody> ().isKinematic = true;
 			Text ("textScore").gameObject.AddComponent<ScoreLevelController> ();
 		});
-		EventManager.KickAttemptUpdateHandler kicks;
-		List<int> counts = Recorder (out kicks);
-		try {
-			Load ("qte");
-			Assert.Null (Find ("bullseye"));
-			EventManager.KickOffButton ();
-			Assert.NotNull (Find ("bullseye"));
-			EventManager.OnSpawnFinished ();
-			Assert.Equal (10, counts.Last ());
-			EventManager.OnQteFinished (0.5f);
-			Assert.Equal (0.5f, Find ("bullseye").transform.localScale.x);
-			EventManager.OnQteFinished (1.0f);
-			Assert.Equal (1f, Find ("bullseye").transform.localScale.x);
-			Kick (Find ("net"));
-			Assert.Equal (9, counts.Last ());
-			Host.Run (0.5f);
-			Assert.Equal ("250", Shown ("textScore"));
-			Assert.NotNull (Find ("summary"));
-			Host.Run (0.6f);
-			Host.Tap (new Vector2 (50, 700));
-			Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
-		} finally {
-			EventManager.onKickAttemptUpdateE -= kicks;
-		}
+		List<int> counts = Recorder ();
+		Load ("qte");
+		Assert.Null (Find ("bullseye"));
+		EventManager.KickOffButton ();
+		Assert.NotNull (Find ("bullseye"));
+		EventManager.OnSpawnFinished ();
+		Assert.Equal (10, counts.Last ());
+		EventManager.OnQteFinished (0.5f);
+		Assert.Equal (0.5f, Find ("bullseye").transform.localScale.x);
+		EventManager.OnQteFinished (1.0f);
+		Assert.Equal (1f, Find ("bullseye").transform.localScale.x);
+		Kick (Find ("net"));
+		Assert.Equal (9, counts.Last ());
+		Host.Run (0.5f);
+		Assert.Equal ("250", Shown ("textScore"));
+		Assert.NotNull (Find ("summary"));
+		Host.Run (0.6f);
+		Host.Tap (new Vector2 (50, 700));
+		Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
 	}
 
 	void Rework (int targets, float cameraZ = -4, System.Action extra = null)
@@ -189,24 +174,19 @@ public class ModesTests : GameTest
 	public void J28_PooledBalls_KicksFromTheSwipeZoneHitTheTargets_TheNextBallComes_TheGameEnds ()
 	{
 		bool? passed = null;
-		EventManager.GameOverHandler over = p => passed = p;
-		EventManager.onGameOverE += over;
-		try {
-			Rework (2);
-			Assert.Single (GameObject.FindGameObjectsWithTag ("ball"));
-			Assert.Equal (9, Find ("pool").transform.childCount);
-			EventManager.KickOffButton ();
-			GameObject first = PooledBall;
-			Host.Drag (Host.ScreenPoint (first), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").First ()), 20);
-			Assert.False (first.GetComponent<Rigidbody> ().isKinematic);
-			RunUntil (() => !first.activeSelf, 3);
-			Assert.Equal (new Vector3 (0, 0, 0), PooledBall.transform.position);
-			Host.Step (2);
-			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").Last ()), 20);
-			RunUntil (() => passed != null, 3);
-		} finally {
-			EventManager.onGameOverE -= over;
-		}
+		EventManager.onGameOverE += p => passed = p;
+		Rework (2);
+		Assert.Single (GameObject.FindGameObjectsWithTag ("ball"));
+		Assert.Equal (9, Find ("pool").transform.childCount);
+		EventManager.KickOffButton ();
+		GameObject first = PooledBall;
+		Host.Drag (Host.ScreenPoint (first), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").First ()), 20);
+		Assert.False (first.GetComponent<Rigidbody> ().isKinematic);
+		RunUntil (() => !first.activeSelf, 3);
+		Assert.Equal (new Vector3 (0, 0, 0), PooledBall.transform.position);
+		Host.Step (2);
+		Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (GameObject.FindGameObjectsWithTag ("target").Last ()), 20);
+		RunUntil (() => passed != null, 3);
 		Assert.Equal (false, passed);
 		Assert.Equal ("ball 200", Shown ("ballScore"));
 	}
@@ -217,25 +197,20 @@ public class ModesTests : GameTest
 		Host.RegisterScene ("boot", Scenes.Essentials);
 		Load ("boot");
 		Controller.stage = 5;
-		EventManager.KickAttemptUpdateHandler kicks;
-		List<int> counts = Recorder (out kicks);
-		try {
-			Rework (1);
-			Assert.Equal (60, counts.Last ());
-			EventManager.KickOffButton ();
-			EventManager.KickOffButton ();
-			Host.Run (2.05f);
-			Assert.Equal (58, counts.Last ());
-			Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (Find ("can")), 20);
-			Host.Run (2f);
-			int final = counts.Last ();
-			Host.Run (2f);
-			Assert.Equal (final, counts.Last ());
-			int timeScore = int.Parse (Shown ("timeScore").Substring ("time ".Length));
-			Assert.True (timeScore >= final * 25 && timeScore % 25 == 0);
-		} finally {
-			EventManager.onKickAttemptUpdateE -= kicks;
-		}
+		List<int> counts = Recorder ();
+		Rework (1);
+		Assert.Equal (60, counts.Last ());
+		EventManager.KickOffButton ();
+		EventManager.KickOffButton ();
+		Host.Run (2.05f);
+		Assert.Equal (58, counts.Last ());
+		Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (Find ("can")), 20);
+		Host.Run (2f);
+		int final = counts.Last ();
+		Host.Run (2f);
+		Assert.Equal (final, counts.Last ());
+		int timeScore = int.Parse (Shown ("timeScore").Substring ("time ".Length));
+		Assert.True (timeScore >= final * 25 && timeScore % 25 == 0);
 	}
 
 	[Fact]

@@ -85,24 +85,19 @@ public class MovingTests : GameTest
 			mafia.numberOfStep = 2; mafia.totalDistance = 2;
 		});
 		int finished = 0;
-		EventManager.GladiatorGameHandler done = () => finished++;
-		EventManager.onGladiatorGameFinishedE += done;
-		try {
-			KickOff ();
-			Host.Run (1.1f);
-			Assert.Equal (12f, Find ("mafia").transform.position.z, 2);
-			Kick (Find ("mafia"));
-			Host.Run (2f);
-			Assert.Equal (11f, Find ("mafia").transform.position.z, 2);
-			RunUntil (() => finished == 1, 10);
-			Assert.Equal (13f, Find ("mafia").transform.position.z, 2);
-		} finally {
-			EventManager.onGladiatorGameFinishedE -= done;
-		}
+		EventManager.onGladiatorGameFinishedE += () => finished++;
+		KickOff ();
+		Host.Run (1.1f);
+		Assert.Equal (12f, Find ("mafia").transform.position.z, 2);
+		Kick (Find ("mafia"));
+		Host.Run (2f);
+		Assert.Equal (11f, Find ("mafia").transform.position.z, 2);
+		RunUntil (() => finished == 1, 10);
+		Assert.Equal (13f, Find ("mafia").transform.position.z, 2);
 	}
 
 	[Fact]
-	public void Wong_FallsWhenHitAndRunsOnFaster_CrystalBreaksStepByStep ()
+	public void Wong_FallsWhenHitAndRunsOnFaster_CrystalBreaksOnItsLastHit ()
 	{
 		Play (1, 1, 0, () => {
 			GameObject parent = Scenes.Go ("wong_parent", null, -2.5f, 2.2f, 11);
@@ -124,12 +119,10 @@ public class MovingTests : GameTest
 		Assert.Equal ("mov", Get<tk2dSpriteAnimator> ("wong").CurrentClip.name);
 		Host.Run (3f);
 
-		string before = Find ("crystal").tag;
+		Assert.Equal ("crystal", Find ("crystal").tag);
 		Kick (Find ("crystal"));
 		Host.Run (5f);
-		GameObject crystalGo = GameObject.FindObjectsOfType (typeof (CrystalController)).Length == 0 ? null : Find ("crystal");
-		if (before == "crystal") Assert.Null (crystalGo);
-		else Assert.Equal (before == "crystal3" ? "crystal2" : "crystal", crystalGo.tag);
-		Assert.Contains ("Sound_Coin", AudioController.Played);
+		Assert.Empty (GameObject.FindObjectsOfType (typeof (CrystalController)));
+		Assert.True (AudioController.IsPlaying ("Sound_Coin"));
 	}
 }

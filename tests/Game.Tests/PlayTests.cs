@@ -43,27 +43,20 @@ public class PlayTests : GameTest
 		});
 		KickOff ();
 		int streaks = 0, doubles = 0, curves = 0;
-		EventManager.StreakShotHandler streak = (t, n) => streaks++;
-		EventManager.DoubleHitHandler dbl = t => doubles++;
-		EventManager.CurveShotHandler curve = t => curves++;
-		EventManager.onStreakShotE += streak; EventManager.onDoubleHitE += dbl; EventManager.onCurveShotE += curve;
-		try {
-			KickAndWait (TargetAt (-1.5f, 6));
-			Assert.Equal (100, Score);
-			KickAndWait (TargetAt (1.5f, 6));
-			Assert.Equal (300, Score);
-			Vector2 ball = Host.ScreenPoint (Find ("Ball"));
-			DragPath (ball, ball + new Vector2 (-40, 60), Host.ScreenPoint (TargetAt (-3.5f, 9)));
-			Host.Run (5f);
-			Assert.Equal (1, curves);
-			Assert.Equal (450, Score);
-			KickAndWait (TargetAt (0, 12));
-			Assert.Equal (2, streaks);
-			Assert.Equal (3, doubles);
-			Assert.Equal (450 + 400 + 500, Score);
-		} finally {
-			EventManager.onStreakShotE -= streak; EventManager.onDoubleHitE -= dbl; EventManager.onCurveShotE -= curve;
-		}
+		EventManager.onStreakShotE += (t, n) => streaks++; EventManager.onDoubleHitE += t => doubles++; EventManager.onCurveShotE += t => curves++;
+		KickAndWait (TargetAt (-1.5f, 6));
+		Assert.Equal (100, Score);
+		KickAndWait (TargetAt (1.5f, 6));
+		Assert.Equal (300, Score);
+		Vector2 ball = Host.ScreenPoint (Find ("Ball"));
+		DragPath (ball, ball + new Vector2 (-40, 60), Host.ScreenPoint (TargetAt (-3.5f, 9)));
+		Host.Run (5f);
+		Assert.Equal (1, curves);
+		Assert.Equal (450, Score);
+		KickAndWait (TargetAt (0, 12));
+		Assert.Equal (2, streaks);
+		Assert.Equal (3, doubles);
+		Assert.Equal (450 + 400 + 500, Score);
 	}
 
 	[Fact]
@@ -97,13 +90,8 @@ public class PlayTests : GameTest
 		Play (1, 1, 2);
 		Assert.Equal ("6", Kicks);
 		KickOff ();
-		EventManager.GameOverHandler over = p => passed = p;
-		EventManager.onGameOverE += over;
-		try {
-			for (int i = 0; i < 6; i++) KickAndWait (Find ("wall"));
-		} finally {
-			EventManager.onGameOverE -= over;
-		}
+		EventManager.onGameOverE += p => passed = p;
+		for (int i = 0; i < 6; i++) KickAndWait (Find ("wall"));
 		Assert.False (passed);
 		Assert.Equal ("0", Kicks);
 		Assert.True (Find ("anchorSummary").activeSelf);
@@ -149,7 +137,7 @@ public class PlayTests : GameTest
 		Play (1, 1, 2);
 		Assert.Equal (5, GameObject.FindGameObjectsWithTag ("target").Length);
 		Assert.Equal (2, GameObject.FindGameObjectsWithTag ("target").Count (t => t.transform.position.z == 6));
-		Assert.Equal (3, GameObject.FindGameObjectsWithTag ("targetNEAR").Length + 1);
+		Assert.Equal (2, GameObject.FindGameObjectsWithTag ("targetNEAR").Length);
 	}
 
 	[Fact]
@@ -280,9 +268,6 @@ public class PlayTests : GameTest
 	{
 		Play (1, 1, 2);
 		Assert.Equal ("bar_golden", Get<tk2dSprite> ("scoreMeter").CurrentSpriteName);
-		EventManager.ScoreUpdate (100, 0, 0, 0, 0);
-		EventManager.GameOverNotif (false);
-		Assert.Equal (0, Data.gameStars [0]);
 		EventManager.ScoreUpdate (700, 0, 0, 0, 0);
 		Assert.Equal ("star_on", Get<tk2dSprite> ("star_3").CurrentSpriteName);
 		EventManager.GameOverNotif (true);

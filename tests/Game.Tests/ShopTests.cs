@@ -5,8 +5,6 @@ using Xunit;
 // J22 to J25: shop, in-app purchases, purchase notices, skins.
 public class ShopTests : GameTest
 {
-	static string Shown (string name) { return Get<tk2dTextMesh> (name).shownText; }
-
 	void OpenShop (int coins)
 	{
 		SceneFlow.RegisterAll ();
@@ -134,38 +132,26 @@ public class ShopTests : GameTest
 		Assert.Equal (5, iap.GetAllProductIds ().Length);
 
 		InAppPurchase.IAPProduct[] products = null;
-		EventManager.QueryInventoryHandler query = p => products = p;
-		EventManager.onQueryFinished += query;
-		try {
-			iap.TryQueryInventory ();
-			Host.Step ();
-		} finally {
-			EventManager.onQueryFinished -= query;
-		}
+		EventManager.onQueryFinished += p => products = p;
+		iap.TryQueryInventory ();
+		Host.Step ();
 		Assert.True (iap.GetQueryStatus ());
 		Assert.Equal ("$0.99", products [0].formattedPrice);
 
 		string fail = null, restored = null;
-		EventManager.IAPFailedHandler failed = m => fail = m;
-		EventManager.RestoreFinishedHandler done = m => restored = m;
-		EventManager.onIAPFail += failed;
-		EventManager.onRestoreFinished += done;
-		try {
-			Assert.False (iap.TryPurchase (99));
-			Assert.True (iap.TryPurchase (1));
-			Assert.False (iap.TryPurchase (2));
-			Host.Step (3);
-			Assert.Equal ("Purchase of com.fentaza.zkick.coins1 was not paid", fail);
-			GoogleIAB.PayNextPurchase ();
-			Assert.True (iap.TryPurchase (4));
-			Host.Step (3);
-			iap.TryRestorePurchase ();
-			Host.Step (2);
-			Assert.Equal ("InAppRestoreDone", restored);
-		} finally {
-			EventManager.onIAPFail -= failed;
-			EventManager.onRestoreFinished -= done;
-		}
+		EventManager.onIAPFail += m => fail = m;
+		EventManager.onRestoreFinished += m => restored = m;
+		Assert.False (iap.TryPurchase (99));
+		Assert.True (iap.TryPurchase (1));
+		Assert.False (iap.TryPurchase (2));
+		Host.Step (3);
+		Assert.Equal ("Purchase of com.fentaza.zkick.coins1 was not paid", fail);
+		GoogleIAB.PayNextPurchase ();
+		Assert.True (iap.TryPurchase (4));
+		Host.Step (3);
+		iap.TryRestorePurchase ();
+		Host.Step (2);
+		Assert.Equal ("InAppRestoreDone", restored);
 	}
 
 	[Fact]
@@ -185,15 +171,10 @@ public class ShopTests : GameTest
 
 		SamsungIAP samsung = Get<SamsungIAP> ("samsung");
 		string fail = null;
-		EventManager.IAPFailedHandler failed = m => fail = m;
-		EventManager.onIAPFail += failed;
-		try {
-			Assert.True (samsung.TryPurchase (3));
-			Assert.False (samsung.TryPurchase (3));
-			Host.Step (2);
-		} finally {
-			EventManager.onIAPFail -= failed;
-		}
+		EventManager.onIAPFail += m => fail = m;
+		Assert.True (samsung.TryPurchase (3));
+		Assert.False (samsung.TryPurchase (3));
+		Host.Step (2);
 		Assert.Equal ("Purchase of 000000062297 was not paid", fail);
 	}
 
@@ -202,24 +183,17 @@ public class ShopTests : GameTest
 	{
 		Play (1, 1, 0);
 		int cancels = 0, kickoffs = 0;
-		EventManager.CancelNotificationHandler cancel = () => cancels++;
-		EventManager.KickOffHandler kick = () => kickoffs++;
-		EventManager.onCancelNotiifcationE += cancel;
-		EventManager.onKickOffE += kick;
-		try {
-			EventManager.OpenNotification ("extendGame", "Keep playing?", true, true, "plus_ball", PriceData.GetItemById (25));
-			Assert.Equal ("Extend Game", Shown ("notificationTitleName"));
-			Assert.Equal ("plus_ball", Get<tk2dSprite> ("notificationImage").CurrentSpriteName);
-			Host.Tap (Find ("buttonNotificationNo"));
-			Assert.Equal (1, cancels);
-			EventManager.OpenNotification ("extendGameClose", "Done", true, false);
-			Host.Tap (Find ("buttonNotificationYes"));
-			Assert.Equal (1, kickoffs);
-			Assert.Null (Find ("notificationText"));
-		} finally {
-			EventManager.onCancelNotiifcationE -= cancel;
-			EventManager.onKickOffE -= kick;
-		}
+		EventManager.onCancelNotiifcationE += () => cancels++;
+		EventManager.onKickOffE += () => kickoffs++;
+		EventManager.OpenNotification ("extendGame", "Keep playing?", true, true, "plus_ball", PriceData.GetItemById (25));
+		Assert.Equal ("Extend Game", Shown ("notificationTitleName"));
+		Assert.Equal ("plus_ball", Get<tk2dSprite> ("notificationImage").CurrentSpriteName);
+		Host.Tap (Find ("buttonNotificationNo"));
+		Assert.Equal (1, cancels);
+		EventManager.OpenNotification ("extendGameClose", "Done", true, false);
+		Host.Tap (Find ("buttonNotificationYes"));
+		Assert.Equal (1, kickoffs);
+		Assert.Null (Find ("notificationText"));
 	}
 
 	[Fact]

@@ -115,14 +115,9 @@ public class StageObjectTests : GameTest
 		Assert.True (Get<BoxCollider> ("goalMouth").enabled);
 
 		int sea = 0;
-		EventManager.SeaTriggerHandler fell = () => sea++;
-		EventManager.onSeaTriggerE += fell;
-		try {
-			Kick (Find ("extra"));
-			RunUntil (() => !Find ("crate"), 5);
-		} finally {
-			EventManager.onSeaTriggerE -= fell;
-		}
+		EventManager.onSeaTriggerE += () => sea++;
+		Kick (Find ("extra"));
+		RunUntil (() => !Find ("crate"), 5);
 		Assert.Equal (1, sea);
 	}
 
@@ -140,21 +135,14 @@ public class StageObjectTests : GameTest
 		});
 		Load ("pair");
 		int hits = 0;
-		EventManager.BallCollisionHandler hit = (c, name) => hits++;
-		EventManager.onBallCollisionE += hit;
+		EventManager.onBallCollisionE += (c, name) => hits++;
 		int score = 0;
-		EventsManager.ScoreHandler total = s => score = s;
-		EventsManager.onUpdateScoreE += total;
-		try {
-			Host.Run (1f);
-		} finally {
-			EventManager.onBallCollisionE -= hit;
-			EventsManager.onUpdateScoreE -= total;
-		}
+		EventsManager.onUpdateScoreE += s => score = s;
+		Host.Run (1f);
 		Assert.Equal (2, hits);
 		Assert.Equal (250, score);
-		Assert.Contains ("Sound_Can", AudioController.Played);
-		Assert.Contains ("Sound_Plastic", AudioController.Played);
+		Assert.True (AudioController.IsPlaying ("Sound_Can"));
+		Assert.True (AudioController.IsPlaying ("Sound_Plastic"));
 	}
 
 	[Fact]

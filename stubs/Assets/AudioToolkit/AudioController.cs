@@ -1,5 +1,6 @@
 // Stand-in for the ClockStone Audio Toolkit asset-store package, written from this game's calls. No sound
-// device is here: it keeps what plays (one music at a time) and the volumes, and logs each play.
+// device is here: it keeps what plays (one music at a time) and the global volume, and logs each play.
+// A new start (Host.Reset) begins at full volume with nothing playing.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -8,17 +9,15 @@ public class AudioObject : MonoBehaviour { }
 public class AudioController : MonoBehaviour
 {
 	static readonly HashSet<string> playing = new HashSet<string> ();
-	static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float> ();
 	static string music;
 	public static float GlobalVolume { get; private set; } = 1f;
-	public static readonly List<string> Played = new List<string> ();
-	public static string CurrentMusic { get { return music; } }
+
+	static AudioController () { Host.Resetting += () => { playing.Clear (); music = null; GlobalVolume = 1f; }; }
 
 	public static AudioObject Play (string audioID) { return Play (audioID, 1f); }
 	public static AudioObject Play (string audioID, float volume, float delay = 0, float startTime = 0)
 	{
 		playing.Add (audioID);
-		Played.Add (audioID);
 		Debug.Log ("Audio: play " + audioID);
 		return null;
 	}
@@ -38,6 +37,6 @@ public class AudioController : MonoBehaviour
 		if (audioID == music) music = null;
 		return playing.Remove (audioID);
 	}
-	public static void SetCategoryVolume (string name, float volume) { categoryVolumes [name] = volume; }
+	public static void SetCategoryVolume (string name, float volume) { }
 	public static void SetGlobalVolume (float volume) { GlobalVolume = volume; }
 }

@@ -2,7 +2,8 @@
 // game's calls. It reaches no store: billing is supported, an inventory query returns the requested
 // products with no purchases, and a purchase fails as not paid. Only a test's own call to
 // GoogleIAB.PayNextPurchase () makes the next purchase succeed. Answers come on a later frame, through the
-// manager object, as the store's do.
+// manager object, as the store's do. A new start (Host.Reset) begins with no payment asked for, nothing
+// owned and no answer pending.
 using UnityEngine;
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,8 @@ public class GoogleIAB
 {
 	static bool payNext;
 	static readonly List<string> owned = new List<string> ();
+
+	static GoogleIAB () { Host.Resetting += () => { payNext = false; owned.Clear (); }; }
 
 	// For tests only: the next purchase is paid.
 	public static void PayNextPurchase () { payNext = true; }
@@ -46,6 +49,8 @@ public class GoogleIABManager : MonoBehaviour
 {
 	static GoogleIABManager instance;
 	static readonly Queue<Action> answers = new Queue<Action> ();
+
+	static GoogleIABManager () { Host.Resetting += answers.Clear; }
 
 	public static event Action billingSupportedEvent;
 	public static event Action<string> billingNotSupportedEvent;
@@ -88,7 +93,7 @@ public class GoogleIABManager : MonoBehaviour
 
 public class GooglePurchase
 {
-	public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+	public enum GooglePurchaseState { Purchased }
 	public string productId { get; set; }
 	public GooglePurchaseState purchaseState { get; set; }
 }

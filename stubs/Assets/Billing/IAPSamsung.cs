@@ -1,36 +1,27 @@
 // Stand-in for the Samsung Apps In-App Purchase plugin (IAPSamsung, IAPSamsungManager), written from this
 // game's calls. It reaches no store: the item list is empty, nothing is owned, and a purchase fails as not
-// paid; only a test's own call to IAPSamsung.PayNextPurchase () makes the next purchase succeed. Answers
-// come on a later frame through the IAPSamsungManager in the scene.
+// paid. Answers come on a later frame through the IAPSamsungManager in the scene; a new start (Host.Reset)
+// begins with none pending.
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 
 public class IAPSamsung
 {
-	public enum Environment { SAMSUNG_ENVIRONMENT_PRODUCTION, SAMSUNG_ENVIRONMENT_DEVELOPMENT }
-	static bool payNext;
-	static readonly List<IAPSamsungItem> owned = new List<IAPSamsungItem> ();
-
-	// For tests only: the next purchase is paid.
-	public static void PayNextPurchase () { payNext = true; }
+	public enum Environment { SAMSUNG_ENVIRONMENT_PRODUCTION }
 
 	public static void initIAP (string itemGroupId, Environment environment, bool showSuccessDialog) { Debug.Log ("IAPSamsung: init " + itemGroupId); }
 	public static void showProgressDialog (bool show) { }
 	public static void requestProductData (int count) { IAPSamsungManager.Later (m => m.RaiseItems (new List<IAPSamsungItem> ())); }
-	public static void requestPurchasedItems (int count) { List<IAPSamsungItem> items = new List<IAPSamsungItem> (owned); IAPSamsungManager.Later (m => m.RaiseOwned (items)); }
-	public static void purchaseProduct (string itemId)
-	{
-		bool paid = payNext;
-		payNext = false;
-		if (paid) owned.Add (new IAPSamsungItem { ProductID = itemId, Name = itemId, Description = itemId, Price = "$0.99" });
-		IAPSamsungManager.Later (m => m.RaisePurchase (itemId, paid));
-	}
+	public static void requestPurchasedItems (int count) { IAPSamsungManager.Later (m => m.RaiseOwned (new List<IAPSamsungItem> ())); }
+	public static void purchaseProduct (string itemId) { IAPSamsungManager.Later (m => m.RaisePurchaseFailed (itemId)); }
 }
 
 public class IAPSamsungManager : MonoBehaviour
 {
 	static readonly Queue<Action<IAPSamsungManager>> answers = new Queue<Action<IAPSamsungManager>> ();
+
+	static IAPSamsungManager () { Host.Resetting += answers.Clear; }
 
 	public static event Action<List<IAPSamsungItem>> retrieveItemInfoSuccessEvent;
 	public static event Action<string> retrieveItemInfoFailureEvent;
@@ -48,11 +39,7 @@ public class IAPSamsungManager : MonoBehaviour
 
 	internal void RaiseItems (List<IAPSamsungItem> items) { if (retrieveItemInfoSuccessEvent != null) retrieveItemInfoSuccessEvent (items); }
 	internal void RaiseOwned (List<IAPSamsungItem> items) { if (retrievePurchasedItemInfoSuccessEvent != null) retrievePurchasedItemInfoSuccessEvent (items); }
-	internal void RaisePurchase (string itemId, bool paid)
-	{
-		if (paid && purchasedItemSuccessEvent != null) purchasedItemSuccessEvent (itemId);
-		if (!paid && purchasedItemFailureEvent != null) purchasedItemFailureEvent ("Purchase of " + itemId + " was not paid");
-	}
+	internal void RaisePurchaseFailed (string itemId) { if (purchasedItemFailureEvent != null) purchasedItemFailureEvent ("Purchase of " + itemId + " was not paid"); }
 }
 
 public class IAPSamsungItem

@@ -3,24 +3,21 @@
 // a Facebook post shows the game's posting notice (EventManager.TryPost) and, a frame later, fails.
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 public class AdsManager : MonoBehaviour
 {
 	static AdsManager instance;
-	public static readonly List<string> Requests = new List<string> ();
 	public static AdsManager Instance { get { if (instance == null) instance = new AdsManager (); return instance; } }
-	public void DisplayAds () { Requests.Add ("DisplayAds"); Debug.Log ("AdsManager: display ads (no ad service here)"); }
+	public void DisplayAds () { Debug.Log ("AdsManager: display ads (no ad service here)"); }
 }
 
 public class MatchmakingController : MonoBehaviour
 {
 	public static MatchmakingController instance;
-	public static readonly List<string> Requests = new List<string> ();
 	void Awake () { instance = this; }
-	public static void ShowMatchmakingDashboard () { Requests.Add ("ShowMatchmakingDashboard"); Debug.Log ("Matchmaking: show dashboard (no multiplayer service here)"); }
-	public void AbortMultiplayerGame () { Requests.Add ("AbortMultiplayerGame"); Debug.Log ("Matchmaking: abort game"); }
-	public void EndMultiplayerGame (int score) { Requests.Add ("EndMultiplayerGame " + score); Debug.Log ("Matchmaking: end game with " + score); }
+	public static void ShowMatchmakingDashboard () { Debug.Log ("Matchmaking: show dashboard (no multiplayer service here)"); }
+	public void AbortMultiplayerGame () { Debug.Log ("Matchmaking: abort game"); }
+	public void EndMultiplayerGame (int score) { Debug.Log ("Matchmaking: end game with " + score); }
 }
 
 public class SocialController : MonoBehaviour

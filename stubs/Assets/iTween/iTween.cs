@@ -9,7 +9,7 @@ using System.Linq;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, spring, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInExpo, easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, punch }
+	public enum EaseType { linear, spring, easeOutQuad, easeInOutCubic, easeInExpo, easeOutExpo, easeInCirc }
 	public enum LoopType { none, loop, pingPong }
 
 	static GameObject cameraFade;
@@ -47,7 +47,7 @@ public class iTween : MonoBehaviour
 	{
 		if (!cameraFade) {
 			cameraFade = new GameObject ("iTween Camera Fade");
-			cameraFade.AddComponent<GUITexture> ().texture = texture;
+			cameraFade.AddComponent<GUITexture> ();
 			fadeAmount = 0f;
 		}
 		return cameraFade;
@@ -55,13 +55,11 @@ public class iTween : MonoBehaviour
 
 	public static void CameraFadeFrom (float amount, float time)
 	{
-		if (!cameraFade) { Debug.LogError ("iTween Error: You must first add a camera fade object with CameraFadeAdd() before atttempting to use camera fading."); return; }
 		Launch (cameraFade, "CameraFadeFrom", Hash ("amount", amount, "time", time));
 	}
 
 	public static void CameraFadeTo (Hashtable args)
 	{
-		if (!cameraFade) { Debug.LogError ("iTween Error: You must first add a camera fade object with CameraFadeAdd() before atttempting to use camera fading."); return; }
 		Launch (cameraFade, "CameraFadeTo", args);
 	}
 
@@ -222,18 +220,11 @@ public class iTween : MonoBehaviour
 		switch (ease) {
 		case EaseType.linear: return k;
 		case EaseType.spring: return 1f - (float)(Math.Cos (k * Math.PI * 4.5) * Math.Pow (1f - k, 2.2));
-		case EaseType.easeInQuad: return k * k;
 		case EaseType.easeOutQuad: return -k * (k - 2f);
-		case EaseType.easeInOutQuad: return k < 0.5f ? 2f * k * k : -2f * k * k + 4f * k - 1f;
-		case EaseType.easeInCubic: return k * k * k;
-		case EaseType.easeOutCubic: k -= 1f; return k * k * k + 1f;
 		case EaseType.easeInOutCubic: return k < 0.5f ? 4f * k * k * k : 1f + 4f * (k - 1f) * (k - 1f) * (k - 1f);
 		case EaseType.easeInExpo: return k <= 0f ? 0f : (float)Math.Pow (2, 10 * (k - 1));
 		case EaseType.easeOutExpo: return k >= 1f ? 1f : 1f - (float)Math.Pow (2, -10 * k);
-		case EaseType.easeInOutExpo: return k < 0.5f ? (float)Math.Pow (2, 20 * k - 10) / 2f : k >= 1f ? 1f : (2f - (float)Math.Pow (2, -20 * k + 10)) / 2f;
 		case EaseType.easeInCirc: return 1f - (float)Math.Sqrt (1f - k * k);
-		case EaseType.easeOutCirc: return (float)Math.Sqrt (1f - (k - 1f) * (k - 1f));
-		case EaseType.easeInOutCirc: return k < 0.5f ? (1f - (float)Math.Sqrt (1f - 4f * k * k)) / 2f : ((float)Math.Sqrt (1f - (2f * k - 2f) * (2f * k - 2f)) + 1f) / 2f;
 		default: return k;
 		}
 	}

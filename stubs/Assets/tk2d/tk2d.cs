@@ -101,11 +101,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
 	const float ClipTime = 0.5f;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
-	public string defaultClip = "";
 	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
 	float left;
 
-	public void Play () { Play (defaultClip); }
+	public void Play () { Play (""); }
 	public void Play (string name)
 	{
 		CurrentClip = new tk2dSpriteAnimationClip { name = name };
