@@ -149,6 +149,7 @@ public class BoostController : MonoBehaviour {
 	
 	void OnClosePressed() {
 		AudioController.Play("Sound_Button");
+		OnKickOff();
 		EventManager.KickOffButton();
 	}
 	

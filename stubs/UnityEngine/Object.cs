@@ -259,6 +259,7 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount () { return children.Count; }
 		public Transform GetChild (int index) { return children [index]; }
+		public bool IsChildOf (Transform parent) { return this == parent || (p != null && p.IsChildOf (parent)); }
 		public IEnumerator GetEnumerator () { return children.ToList ().GetEnumerator (); }
 
 		public Transform Find (string name)

@@ -104,8 +104,8 @@ public class FlowTests : GameTest
 		Start ();
 		Controller.UnlockAllLevel ();
 		Host.Step ();
-		Assert.Equal (10, Controller.unlockedLevelCount);
-		Assert.Equal (50, Data.totalStars);
+		Assert.Equal (30, Controller.unlockedLevelCount);
+		Assert.Equal (150, Data.totalStars);
 		Controller.ResetLevel ();
 		Host.Step ();
 		Assert.Equal (1, Controller.unlockedLevelCount);

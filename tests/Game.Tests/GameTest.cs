@@ -74,9 +74,9 @@ public abstract class GameTest : IDisposable
 		Host.Step ();
 	}
 
-	// Kicks the ball with the pointer: a drag from the ball up to the target.
-	protected static void Kick (GameObject target)
+	// Kicks the ball with the pointer: a drag from the ball up to the target, 20 frames long unless told.
+	protected static void Kick (GameObject target, int frames = 20)
 	{
-		Host.Drag (Host.ScreenPoint (Find ("Ball")), Host.ScreenPoint (target), 20);
+		Host.Drag (Host.ScreenPoint (Find ("Ball")), Host.ScreenPoint (target), frames);
 	}
 }

@@ -26,6 +26,9 @@ public class ModesTests : GameTest
 		return t;
 	}
 
+	// The mini game and the QTE shot scatter a swipe shorter than 0.14 s or longer than 0.3 s: 12 frames take 0.2 s.
+	const int WellTimed = 12;
+
 	static List<int> Recorder ()
 	{
 		List<int> counts = new List<int> ();
@@ -62,7 +65,7 @@ public class ModesTests : GameTest
 		EventManager.onGameOverE += p => passed = p;
 		Mini (false);
 		Assert.Equal (10, counts.Last ());
-		Kick (Find ("can"));
+		Kick (Find ("can"), WellTimed);
 		Assert.Equal (9, counts.Last ());
 		Host.Run (1.1f);
 		Assert.Equal ("100", Shown ("textScore"));
@@ -78,11 +81,11 @@ public class ModesTests : GameTest
 		bool? passed = null;
 		EventManager.onGameOverE += p => passed = p;
 		Mini (false, 2);
-		Kick (TargetAt (-1.5f, 6));
+		Kick (TargetAt (-1.5f, 6), WellTimed);
 		Host.Run (1.5f);
 		Host.Tap (new Vector2 (50, 700));
 		Assert.Null (passed);
-		Kick (TargetAt (1.5f, 6));
+		Kick (TargetAt (1.5f, 6), WellTimed);
 		Host.Run (1.5f);
 		Host.Tap (new Vector2 (50, 700));
 		Assert.Equal (true, passed);
@@ -92,7 +95,7 @@ public class ModesTests : GameTest
 	public void MiniGame_CoinsAddCurrency ()
 	{
 		Mini (true);
-		Kick (Find ("coin"));
+		Kick (Find ("coin"), WellTimed);
 		Host.Run (1f);
 		Assert.Equal (500, Data.playerCurrency);
 		Assert.False (Find ("coin"));
@@ -127,7 +130,7 @@ public class ModesTests : GameTest
 		Assert.Equal (0.5f, Find ("bullseye").transform.localScale.x);
 		EventManager.OnQteFinished (1.0f);
 		Assert.Equal (1f, Find ("bullseye").transform.localScale.x);
-		Kick (Find ("net"));
+		Kick (Find ("net"), WellTimed);
 		Assert.Equal (9, counts.Last ());
 		Host.Run (0.5f);
 		Assert.Equal ("250", Shown ("textScore"));
@@ -192,8 +195,10 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
-	public void LevelControllerRework_TimedStageCountsDownOnceAndStopsWhenTheTargetsAreDown ()
+	public void LevelControllerRework_TimedStageCountsDownOnce_GivesBallsWithoutLimit_AndEndsWhenTheTimeRunsOut ()
 	{
+		bool? passed = null;
+		EventManager.onGameOverE += p => passed = p;
 		Host.RegisterScene ("boot", Scenes.Essentials);
 		Load ("boot");
 		Controller.stage = 5;
@@ -204,13 +209,13 @@ public class ModesTests : GameTest
 		EventManager.KickOffButton ();
 		Host.Run (2.05f);
 		Assert.Equal (58, counts.Last ());
-		Host.Drag (Host.ScreenPoint (PooledBall), Host.ScreenPoint (Find ("can")), 20);
-		Host.Run (2f);
-		int final = counts.Last ();
-		Host.Run (2f);
-		Assert.Equal (final, counts.Last ());
-		int timeScore = int.Parse (Shown ("timeScore").Substring ("time ".Length));
-		Assert.True (timeScore >= final * 25 && timeScore % 25 == 0);
+		GameObject first = PooledBall;
+		Host.Drag (Host.ScreenPoint (first), Host.ScreenPoint (Find ("can")), 20);
+		RunUntil (() => !first.activeSelf, 3);
+		Assert.Null (passed);
+		Assert.NotSame (first, PooledBall);
+		RunUntil (() => passed != null, 60);
+		Assert.Equal (0, counts.Last ());
 	}
 
 	[Fact]

@@ -108,6 +108,12 @@ public class PlayTests : GameTest
 		Assert.Equal ("57", Kicks);
 		KickAndWait (Find ("wall"));
 		Assert.Equal ("52", Kicks);
+		int doubles = 0;
+		EventManager.onDoubleHitE += t => doubles++;
+		KickAndWait (TargetAt (-1.5f, 6));
+		KickAndWait (TargetAt (1.5f, 6));
+		Assert.Equal (0, doubles);
+		Assert.Equal (200, Score);
 		Host.Run (53f);
 		Assert.True (Find ("anchorSummary").activeSelf);
 

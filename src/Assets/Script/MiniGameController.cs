@@ -178,7 +178,7 @@ public class MiniGameController : MonoBehaviour {
                     float velocity_r = Mathf.Clamp(defVelo_r - dragDuration * 12, defVelo_r - 5, defVelo_r + 5);
                     curvePower = Mathf.Clamp(defCurvePower + dragDuration * 10, defCurvePower - 3, defCurvePower + 3);
 
-                    if (dragDuration < 0.14f && dragDuration > 0.3f) {
+                    if (dragDuration < 0.14f || dragDuration > 0.3f) {
                         targetPoint += new Vector3(Random.Range(-3, 3), Random.Range(-3, 3), Random.Range(-3, 3));
                     }
 
@@ -231,7 +231,7 @@ public class MiniGameController : MonoBehaviour {
                     if (gameTimer == -1) {
                         kickAttempt--;
                         EventManager.KickAttemptUpdate(kickAttempt);
-                    }
+                    } else { streakCount++; }
                 }
             }
         }

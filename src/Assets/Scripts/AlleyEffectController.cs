@@ -51,7 +51,7 @@ public class AlleyEffectController : MonoBehaviour {
 			GameObject goText = minusText[0];
 			Vector3 poolPos = goText.transform.position;
 			ChangeText(goText, textValue);
-			goText.transform.position = pos;
+			goText.transform.position = posE;
 			minusText.RemoveAt(0);
 			StartCoroutine(DelayedPooling(goText, poolPos));
 		}

@@ -260,7 +260,7 @@ public class LevelController : MonoBehaviour
 								if (kickAttempt == -5) { return; }
 								kickAttempt--;
 								EventManager.KickAttemptUpdate(kickAttempt);
-							}
+							} else { streakCount++; }
                         }
                     }
                 }
@@ -316,7 +316,7 @@ public class LevelController : MonoBehaviour
 							if (kickAttempt == -5) { return; }
 							kickAttempt--;
 							EventManager.KickAttemptUpdate(kickAttempt);
-						}
+						} else { streakCount++; }
                     }
                 }
             }
@@ -1151,6 +1151,7 @@ public class LevelController : MonoBehaviour
     void SetHitParticle()
     {
 		hitParticle = particles[0];
+		if (gameData == null) { return; }
 
 		bool itemVal;
 		for (int i = 13; i < 17; i++) {
@@ -1184,7 +1185,7 @@ public class LevelController : MonoBehaviour
 
 		foreach (GameObject go in gos)
 		{
-			if (gameObject.active)
+			if (go.active && !go.transform.IsChildOf(level.transform))
 			{
 				targetCount++;
 			}
@@ -1307,7 +1308,7 @@ public class LevelController : MonoBehaviour
 
         foreach (GameObject go in gos)
         {
-            if (gameObject.active)
+            if (go.active && !go.transform.IsChildOf(level.transform))
             {
                 listCount++;
             }

@@ -117,7 +117,7 @@ public class MafiaController : MonoBehaviour {
 			if ( posHolder > HolderThreshold ) {
 				// counter side stepping
 			    x = -SideStepValue;
-			    posHolder--;
+			    posHolder -= 2;
 			}
 		}
 		else { //chance 40%
@@ -127,7 +127,7 @@ public class MafiaController : MonoBehaviour {
 			if ( posHolder < -HolderThreshold ) {
 				// counter side stepping
 			    x = SideStepValue;
-			    posHolder++;
+			    posHolder += 2;
 			}
 		}
 		
@@ -159,6 +159,7 @@ public class MafiaController : MonoBehaviour {
 		
 		isVulnerable = false;
 		
+		posHolder -= (int)(x / SideStepValue);
 		x = 0;
 		
 		Debug.Log("back");

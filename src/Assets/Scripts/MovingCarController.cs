@@ -27,6 +27,7 @@ public class MovingCarController : MonoBehaviour {
             }
         }
 
+		if (car == null) { return; }
 		if(isPingPong) {
 			iTween.MoveBy(car, iTween.Hash("x", x, "y", y, "z", z, "time", animationTime, "looptype", iTween.LoopType.pingPong , "easetype", iTween.EaseType.linear));
 		} else {

@@ -70,6 +70,7 @@ public class NewGUIController : MonoBehaviour
     private float lastTouchTime;
     List<GameObject> loadedMarks;
     private bool isEscapePressed;
+    private bool isLeaderboardRewarded;
 
     void OnEnable()
     {
@@ -216,6 +217,7 @@ public class NewGUIController : MonoBehaviour
 
     void OnBallHit(Collision collision, string name)
     {
+        UpdateNotif(collision);
         CountTarget(false);
     }
 
@@ -415,6 +417,7 @@ public class NewGUIController : MonoBehaviour
         {
             MatchmakingController.instance.AbortMultiplayerGame();
             EventManager.ChangeLevel("splash", 1, 1, Challenge.BRONZE);
+            isButtonPressed = true;
             return;
         }
         else
@@ -434,6 +437,7 @@ public class NewGUIController : MonoBehaviour
         {
             MatchmakingController.instance.EndMultiplayerGame(totalScore);
             EventManager.ChangeLevel("splash", 1, 1, Challenge.BRONZE);
+            isButtonPressed = true;
             return;
         }
         AudioController.Play("Sound_Button");
@@ -464,6 +468,7 @@ public class NewGUIController : MonoBehaviour
         {
             MatchmakingController.instance.EndMultiplayerGame(totalScore);
             EventManager.ChangeLevel("splash", 1, 1, Challenge.BRONZE);
+            isButtonPressed = true;
             return;
         }
         EventManager.OnSaveInventory();
@@ -473,12 +478,14 @@ public class NewGUIController : MonoBehaviour
             GameController.Instance.challenge == Challenge.GOLDEN)
         {
             EventManager.ChangeLevel("ending", GameController.Instance.level, GameController.Instance.stage, GameController.Instance.challenge);
+            isButtonPressed = true;
         }
         else if(GameController.Instance.level == 2 &&
             GameController.Instance.stage == 10 &&
             GameController.Instance.challenge == Challenge.GOLDEN)
         {
             EventManager.ChangeLevel("ending", GameController.Instance.level, GameController.Instance.stage, GameController.Instance.challenge);
+            isButtonPressed = true;
         }
         else
         {
@@ -947,6 +954,9 @@ public class NewGUIController : MonoBehaviour
     void OnLeaderboardPressed()
     {
         Debug.Log("Showing Leaderboard..");
+        if (isLeaderboardRewarded)
+            return;
+        isLeaderboardRewarded = true;
         EventManager.OnChangeCurrency(POST_REWARD);
         EventManager.OnSaveInventory();
     }

@@ -10,6 +10,7 @@ public class ObjectThrower : MonoBehaviour {
 	private Vector3 velo;
 	private Vector3 angularVelo;
 	private Vector3 startPos;
+	private bool isWaiting;
 
 	void Start () {
 		startPos = transform.localPosition;
@@ -17,7 +18,7 @@ public class ObjectThrower : MonoBehaviour {
 	}
 
 	void OnCollisionEnter (Collision collision) {
-		if (collision.collider.tag == "target") {
+		if (collision.collider.tag == "target" || isWaiting) {
 			return;
 		}
 		StartCoroutine(DelayThrow(Random.Range(0.5f,2.5f)));
@@ -34,7 +35,9 @@ public class ObjectThrower : MonoBehaviour {
 	}
 
 	IEnumerator DelayThrow (float delay) {
+		isWaiting = true;
 		yield return new WaitForSeconds(delay);
+		isWaiting = false;
 		ThrowObject();
 	}
 }

@@ -35,7 +35,7 @@ public class TargetJerseyController : MonoBehaviour {
 					count ++;
 				}
 			} 
-		} while (count < spawnCount);
+		} while (count < spawnCount && System.Array.Exists(shirts, o => !o.active));
 	}
 
 	private void OnHitTrigger (Collider collider) {
@@ -71,7 +71,7 @@ public class TargetJerseyController : MonoBehaviour {
 					count ++;
 				}
 			} 
-		} while (count < destroyCount);
+		} while (count < destroyCount && System.Array.Exists(shirts, o => o.active));
 	}
 
 	private void CallRespawnJersey () {

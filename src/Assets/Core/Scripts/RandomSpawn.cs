@@ -88,11 +88,11 @@ public class RandomSpawn : MonoBehaviour {
 			}
 		}
 		
-		maxPot = countPot;
-		maxBottle = countBottle;
-		maxCola = countCola;
-		maxCan = countCan;
-		maxPizza = countPizza;
+		maxPot = countPot - limitPot;
+		maxBottle = countBottle - limitBottle;
+		maxCola = countCola - limitCola;
+		maxCan = countCan - limitCan;
+		maxPizza = countPizza - limitPizza;
 
 		countPot = countBottle = countCola = countCan = countPizza = 0;
 		

@@ -25,17 +25,20 @@ public class StackRandomSpawn : MonoBehaviour {
 		int count = 0;
 		float randomProb = 0.30f;
 		
-		foreach (GameObject child in targetList)
+		do
 		{
-			if(count < spawnCount)
+			foreach (GameObject child in targetList)
 			{
-				if (Random.value < randomProb && !child.active)
+				if(count < spawnCount)
 				{
-					child.SetActiveRecursively(true);
-					count++;
+					if (Random.value < randomProb && !child.active)
+					{
+						child.SetActiveRecursively(true);
+						count++;
+					}
 				}
-			}
-		}	
+			}	
+		} while (count < spawnCount && targetList.Exists(t => !t.active));
 	}
 	
 	void OnEnable()

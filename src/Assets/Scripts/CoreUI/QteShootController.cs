@@ -184,7 +184,7 @@ public class QteShootController : MonoBehaviour {
 									float w = Mathf.Clamp(defVelo_r - (dragDuration * 12) , defVelo_r - 5, defVelo_r + 5);
 									curvePower = Mathf.Clamp(defCurvePower + (dragDuration * 10) , defCurvePower - 3, defCurvePower + 3);
 									
-									if(dragDuration < 0.14f && dragDuration > 0.3f){
+									if(dragDuration < 0.14f || dragDuration > 0.3f){
 										hitPosi += new Vector3(Random.Range(-3, 3), Random.Range(-3, 3), Random.Range(-3, 3));
 									}
 									

@@ -221,7 +221,7 @@ public class LevelControllerRework : MonoBehaviour
         UnspawnBall(ball.gameObject);
 
         //Reset the ball if it reaches maximum distance
-        if (kickAttempt > 0 && !isContinousSpawn)
+        if ((kickAttempt > 0 || kickAttempt == -5) && !isContinousSpawn)
         {
             SpawnBall();
         }
@@ -232,10 +232,10 @@ public class LevelControllerRework : MonoBehaviour
 
     private void OnBallLaunched(BallController ball)
     {
-        kickAttempt--;
+        if (kickAttempt != -5) { kickAttempt--; }
 
         //Delay continous ball spawn
-        if (isContinousSpawn && kickAttempt > 0)
+        if (isContinousSpawn && (kickAttempt > 0 || kickAttempt == -5))
         {
             StartCoroutine(DelayedSpawnBall(CONTINOUS_SPAWN_DELAY));
         }
@@ -385,7 +385,7 @@ public class LevelControllerRework : MonoBehaviour
         GameObject[] ptargets = GameObject.FindGameObjectsWithTag("bullseye");
         foreach (GameObject t in ptargets)
         {
-            if (gameObject.active)
+            if (t.active && !t.transform.IsChildOf(level.transform))
             {
                 activeTargetCount++;
             }

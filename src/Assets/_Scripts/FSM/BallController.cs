@@ -122,7 +122,7 @@ public class BallController : FSMSystem
 
     void OnCollisionEnter(Collision collision)
     {
-        EventsManager.OnBallCollision(collision, ballController);
+        EventsManager.OnBallCollision(collision, this);
         ScoreController.AddScore(0);
     }
 

@@ -31,6 +31,7 @@ public class TutorialController : MonoBehaviour {
 	private   int				counter;
 	private	  float				stateDelay;
 	private	  GameObject []		pool;
+	private	  GameObject		spawnedTarget;
 
 	enum Status {
 		D2S_PREP,
@@ -195,7 +196,7 @@ public class TutorialController : MonoBehaviour {
 				state = Status.CS_FINISH;
 			else if(isHit && !isCurve && isReset)
 				state = Status.CS_PREP;
-			else if(!targets[1].active){
+			else if(!spawnedTarget.active){
 				LoadTarget(1);
 			}
 			stateDelay = 0f;
@@ -247,6 +248,7 @@ public class TutorialController : MonoBehaviour {
 		GameObject g = Instantiate(prefab) as GameObject;
 		g.transform.parent = targets[i].transform.parent;
 		g.transform.localPosition = targets[i].transform.localPosition;
+		spawnedTarget = g;
 	}
 		
 	void AnimateHand(){

@@ -21,7 +21,7 @@ public class FactsController : MonoBehaviour {
 		
 		SetFactsText();
 		
-		StartCoroutine(NowLoading());
+		StartCoroutine("NowLoading");
 		StartCoroutine(ChangeScene());
 	}
 	

@@ -138,18 +138,20 @@ public class LanguageSelector : MonoBehaviour {
 	}
 	
 	void OnRussian(){
-		if( !isPaused ){
+		if( !isPaused && !isPressed ){
+			isPressed = true;
 			AudioController.Play("Sound_Button");
 			Localization.instance.currentLanguage = RUS_text;
-			Application.LoadLevel("testMain");
+			BackToLastScene();
 		}
 	}
 	
 	void OnTurkish(){
-		if( !isPaused ){
+		if( !isPaused && !isPressed ){
+			isPressed = true;
 			AudioController.Play("Sound_Button");
 			Localization.instance.currentLanguage = TUR_text;
-			Application.LoadLevel("testMain");
+			BackToLastScene();
 		}
 	}
 	

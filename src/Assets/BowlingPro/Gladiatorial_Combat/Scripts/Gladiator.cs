@@ -55,7 +55,8 @@ public class Gladiator : MonoBehaviour
 			if (isPaused)
 				break;
 			yield return new WaitForSeconds (delay);
-			DeactivateLastWaypointState ();
+			if (IsNotGameOverAndNotAnimating ())
+				DeactivateLastWaypointState ();
 			StepForward ();
 		} while(!isGameOver && !isPaused);
 	}
@@ -75,6 +76,8 @@ public class Gladiator : MonoBehaviour
 
 		Transform initialPos = GetObjectTransformInRowAndColumn (currentRow, currentColumn);
 		transform.position = CorrectedTargetPositionToSelfHeight (initialPos);
+		SetCurrentWaypointStateToActive ();
+		lastIndex = currentIndex;
 	}
 
 	private Vector3 CorrectedTargetPositionToSelfHeight (Transform inputTransform)
@@ -179,6 +182,7 @@ public class Gladiator : MonoBehaviour
 	private void OnPauseScreenClosed ()
 	{
 		isPaused = false;
+		StopCoroutine ("StepCoroutine");
 		StartCoroutine ("StepCoroutine", stepDelay);
 	}
 

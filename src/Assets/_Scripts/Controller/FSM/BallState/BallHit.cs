@@ -52,6 +52,7 @@ public class BallHit : FSMState
 
     void OnBallCollision(Collision collision, BallController ball)
     {
+        if (ball != parent) return;
         isHit = true;
         DampBallSpeed();
 

@@ -51,6 +51,7 @@ public class BallLaunched : FSMState
 
     void OnBallCollision(Collision collision, BallController ball)
     {
+        if (ball != parent) return;
         isHit = true;
         parent.GoToState(parent.s_ballHit);
     }

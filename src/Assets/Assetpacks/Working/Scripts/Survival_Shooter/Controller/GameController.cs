@@ -113,11 +113,11 @@ public class GameController : SingletonMonoBehaviour<GameController> {
 	}
 
 	public void UnlockAllLevel(){
-		unlockedLevelCount = MAXSTORYSTAGES;
+		unlockedLevelCount = MAXSTORYLEVELS * MAXSTORYSTAGES;
 		GameObject gameData =  GameObject.FindGameObjectWithTag("Game Data");
 		GameData gamedata = gameData.GetComponent<GameData>();
 
-		for(int i = 0; i < MAXSTORYSTAGES; i++){
+		for(int i = 0; i < (MAXSTORYLEVELS * MAXSTORYSTAGES); i++){
 			int prog = unlockedLevelCount - 1;
 			if(i <= prog){
 				unlockedLevels[i] = true;
