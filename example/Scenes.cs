@@ -164,12 +164,13 @@ public static class Scenes
 		});
 		Go ("RandomSpawnController").AddComponent<TargetSpawner> ().targetPrefabs.Add (target);
 
+		// The HUD hears of a hit before the controller marks the target as hit.
+		Gui ();
 		LevelController controller = Go ("LevelController").AddComponent<LevelController> ();
 		controller.coins = new[] { Go ("coin_1", null, 0, 0, -10, "coin").Box (0.5f, true), Go ("coin_2", null, 0, 0, -10, "coin").Box (0.5f, true) };
 		controller.particles = Enumerable.Range (0, 5).Select (i => Go ("hit_particle_" + i)).ToArray ();
 		controller.addTime = Go ("add_time");
 
-		Gui ();
 		Boosts ();
 		Notification<InGameNotificationController> ();
 	}
@@ -188,6 +189,8 @@ public static class Scenes
 		gui.spriteTorrazo = Sprite ("spriteTorrazo", layer);
 		gui.spriteMulti = Sprite ("spriteMulti", layer);
 		gui.spriteNotif = Sprite ("spriteNotif", gui.notif);
+		gui.countTarget = Text ("countTarget", gui.notif);
+		gui.maxTarget = Text ("maxTarget", gui.notif);
 		gui.spriteTimeAttack = Sprite ("spriteTimeAttack", layer);
 		gui.kickAttempt = Text ("kickAttempt", layer);
 		gui.textScore = Text ("textScore", layer);
@@ -219,5 +222,6 @@ public static class Scenes
 		boost.tmCoin = Text ("tmCoin", layer);
 		boost.boosts = new[] { Button ("btnTap", layer, layer, "OnTapPressed").gameObject, Button ("btnCoin", layer, layer, "OnCoinPressed").gameObject };
 		Button ("btnKickOff", layer, layer, "OnKickOffPressed");
+		Button ("btnClose", layer, layer, "OnClosePressed");
 	}
 }

@@ -87,6 +87,37 @@ public class CutsceneTests : GameTest
 	}
 
 	[Fact]
+	public void Gladiator_HoldsTheWaypointItStandsOnOrWalksTo ()
+	{
+		Arena (4);
+		Waypoint start = GladiatorGameController.waypoints.Single (w => w.IsActive);
+		Assert.Equal (0, start.Row);
+		Assert.Equal (1, start.Column);
+		Waypoint other = GladiatorGameController.waypoints.Single (w => w.Row == 0 && w.Column == 0);
+		other.IsActive = true;
+		EventManager.ParamPageClose ();
+		Host.Run (2.2f);
+		Assert.Single (GladiatorGameController.waypoints, w => w.IsActive && w.Row == 1);
+		Assert.False (start.IsActive);
+		Assert.True (other.IsActive);
+	}
+
+	[Fact]
+	public void Gladiator_APauseWithinAStepDelayLeavesOneStepLoop ()
+	{
+		int finished = 0;
+		Arena (4);
+		EventManager.onGladiatorGameFinishedE += () => finished++;
+		EventManager.ParamPageClose ();
+		Host.Run (0.5f);
+		EventManager.ParamPageOpen ();
+		EventManager.ParamPageClose ();
+		Host.Run (6.3f);
+		Assert.Equal (0, finished);
+		RunUntil (() => finished == 1, 1);
+	}
+
+	[Fact]
 	public void Gladiator_StepsBackWhenTheBallHitsIt_AndTheShipMovesWithTheKeys ()
 	{
 		Arena (4);

@@ -43,6 +43,12 @@ public abstract class GameTest : IDisposable
 		Assert.True (condition (), "condition not reached in " + seconds + " s; errors: " + string.Join ("\n", Host.Errors));
 	}
 
+	// Runs a step that must end: one that spins on fails the test after ten seconds instead of hanging it.
+	protected static void Ends (Action step)
+	{
+		Assert.True (System.Threading.Tasks.Task.Run (step).Wait (TimeSpan.FromSeconds (10)), "the step did not end");
+	}
+
 	// Loads the kicking stage as chapter-stage-challenge, with extra objects of its own (made after the
 	// stage's, or before them).
 	protected static void Play (int level, int stage, int challenge, Action extra = null, Action first = null)

@@ -92,6 +92,33 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void RandomSpawn_ShowsTheRandomTargetsBesideTheFixedOnes_UpToTheLimit ()
+	{
+		int finished = 0;
+		EventManager.onSpawnFinishedE += () => finished++;
+		Host.RegisterScene ("spawn", () => {
+			GameObject level = Go ("Level");
+			Target ("can", level, -1.5f, 0.5f, 6);
+			Go ("can", level, 1.5f, 0.5f, 6, "targetNonRandom");
+			RandomSpawn spawn = Go ("spawner").AddComponent<RandomSpawn> ();
+			spawn.level = level;
+			spawn.targetLimit = 4;
+		});
+		Ends (() => Load ("spawn"));
+		Assert.Equal (1, finished);
+		Assert.Single (GameObject.FindGameObjectsWithTag ("target"));
+	}
+
+	[Fact]
+	public void MiniGame_AMistimedSwipeIsScattered ()
+	{
+		Mini (false);
+		Kick (Find ("can"), 6);
+		Host.Run (1.1f);
+		Assert.NotEqual ("100", Shown ("textScore"));
+	}
+
+	[Fact]
 	public void MiniGame_CoinsAddCurrency ()
 	{
 		Mini (true);
@@ -101,8 +128,7 @@ public class ModesTests : GameTest
 		Assert.False (Find ("coin"));
 	}
 
-	[Fact]
-	public void J27_QteShot_TheQteResultSizesTheBullseyeAndScoresTheGoal ()
+	void Qte ()
 	{
 		Host.RegisterScene ("qte", () => {
 			Essentials ();
@@ -119,8 +145,14 @@ public class ModesTests : GameTest
 			net.AddComponent<Rigidbody> ().isKinematic = true;
 			Text ("textScore").gameObject.AddComponent<ScoreLevelController> ();
 		});
-		List<int> counts = Recorder ();
 		Load ("qte");
+	}
+
+	[Fact]
+	public void J27_QteShot_TheQteResultSizesTheBullseyeAndScoresTheGoal ()
+	{
+		List<int> counts = Recorder ();
+		Qte ();
 		Assert.Null (Find ("bullseye"));
 		EventManager.KickOffButton ();
 		Assert.NotNull (Find ("bullseye"));
@@ -138,6 +170,17 @@ public class ModesTests : GameTest
 		Host.Run (0.6f);
 		Host.Tap (new Vector2 (50, 700));
 		Assert.Equal (new Vector3 (0, 0.3f, 0), Find ("Ball").transform.position);
+	}
+
+	[Fact]
+	public void QteShot_AMistimedSwipeIsScattered ()
+	{
+		Qte ();
+		EventManager.KickOffButton ();
+		EventManager.OnQteFinished (1.0f);
+		Kick (Find ("net"), 6);
+		Host.Run (0.5f);
+		Assert.NotEqual ("250", Shown ("textScore"));
 	}
 
 	void Rework (int targets, float cameraZ = -4, System.Action extra = null)
@@ -216,6 +259,22 @@ public class ModesTests : GameTest
 		Assert.NotSame (first, PooledBall);
 		RunUntil (() => passed != null, 60);
 		Assert.Equal (0, counts.Last ());
+	}
+
+	[Fact]
+	public void BallLaunched_OnlyTheBallThatHitsSomethingStopsFlying ()
+	{
+		Rework (1);
+		Find ("LevelController").GetComponent<LevelControllerRework> ().isContinousSpawn = true;
+		EventManager.KickOffButton ();
+		GameObject first = PooledBall;
+		Vector2 wall = Host.ScreenPoint (Find ("wall")) + new Vector2 (0, 100);
+		Host.Drag (Host.ScreenPoint (first), wall, 20);
+		Host.Step (10);
+		GameObject second = GameObject.FindGameObjectsWithTag ("ball").Single (b => b != first);
+		Host.Drag (Host.ScreenPoint (second), wall, 20);
+		RunUntil (() => !first.activeSelf, 3);
+		Assert.True (second.activeSelf);
 	}
 
 	[Fact]

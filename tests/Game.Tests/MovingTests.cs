@@ -49,6 +49,28 @@ public class MovingTests : GameTest
 	}
 
 	[Fact]
+	public void ObjectThrower_ThrowsAgainOnlyOnceAfterItLands ()
+	{
+		Host.RegisterScene ("throw", () => {
+			Scenes.Go ("thrown", null, 0, 20, 0).Box (0.5f).AddComponent<Rigidbody> ().isKinematic = true;
+			GameObject.Find ("thrown").AddComponent<ObjectThrower> ();
+			Scenes.Go ("ground", null, 0, 1, 0).Box (2);
+			Scenes.Go ("floor", null, 0, -3, 0).Box (2);
+		});
+		Load ("throw");
+		float lowest = 20, last = 20;
+		int throws = 0;
+		for (int i = 0; i < 600; i++) {
+			Host.Step ();
+			float y = Find ("thrown").transform.position.y;
+			if (y > last + 1) { Assert.True (lowest < 2, "thrown again before it landed"); throws++; lowest = y; }
+			lowest = System.Math.Min (lowest, y);
+			last = y;
+		}
+		Assert.True (throws >= 2);
+	}
+
+	[Fact]
 	public void SmartTarget_StopsAndCallsTheSmartBoard_WhichRoamsOnAfterEachPass ()
 	{
 		Play (1, 1, 0, () => {

@@ -213,6 +213,61 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void TargetJersey_AHitWhileEveryShirtIsShownGoesOn ()
+	{
+		Host.RegisterScene ("jerseys", () => {
+			TargetJerseyController jerseys = Scenes.Go ("jerseys").AddComponent<TargetJerseyController> ();
+			jerseys.shirts = Enumerable.Range (0, 2).Select (i => {
+				GameObject j = Scenes.Go ("jersey_" + i);
+				Scenes.Go ("shirt", j, 0, 0, 0, "jersey").Box (1, true);
+				return j;
+			}).ToArray ();
+		});
+		Load ("jerseys");
+		Collider shirt = GameObject.FindGameObjectsWithTag ("jersey").First ().GetComponent<Collider> ();
+		Ends (() => EventManager.BallCoin (shirt));
+		Host.Run (1.6f);
+		Assert.False (shirt.transform.parent.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void LevelController_StartsWithoutTheGameData ()
+	{
+		Host.RegisterScene ("boot", Scenes.Essentials);
+		Host.RegisterScene ("stage", () => {
+			Scenes.Stage ();
+			GameObject.Find ("Essentials").GetComponent<Essentials> ().objectsToLoad = Scenes.Managers ().Where (m => m.tag != "Game Data").ToArray ();
+		});
+		Load ("boot");
+		UnityEngine.Object.DestroyImmediate (GameObject.FindWithTag ("Game Data"));
+		Load ("stage", 3);
+		Assert.DoesNotContain (Host.Errors, e => e.Contains ("LevelController."));
+	}
+
+	[Fact]
+	public void NewGuiController_AHitTargetShowsItsNotice ()
+	{
+		Play (1, 1, 0, () => {
+			GameObject can = Scenes.Go ("can", GameObject.Find ("Level"), 2.5f, 2.2f, 11, "target").Box ();
+			Scenes.Go ("can_mesh", can);
+		});
+		KickOff ();
+		Kick (Find ("can"));
+		Host.Run (1.5f);
+		Assert.Equal ("icon_can", Get<tk2dSprite> ("spriteNotif").CurrentSpriteName);
+	}
+
+	[Fact]
+	public void NewGuiController_TheLeaderboardPaysItsRewardOnce ()
+	{
+		Play (1, 1, 0, () => Scenes.Button ("btnLeaderboard", Find ("anchorSummary"), Find ("GUI"), "OnLeaderboardPressed"));
+		EventManager.GameOverNotif (true);
+		Host.Tap (Find ("btnLeaderboard"));
+		Host.Tap (Find ("btnLeaderboard"));
+		Assert.Equal (100, Data.playerCurrency);
+	}
+
+	[Fact]
 	public void J17_Hud_ShowsKicksScoreStarsNoticesAndTheSummary ()
 	{
 		Play (1, 1, 0, () => Scenes.Go ("kite", null, 0, 0, 0).AddComponent<HiddenObjectSpawner> ());
@@ -312,5 +367,16 @@ public class PlayTests : GameTest
 		Host.Run (1f);
 		Assert.Equal ("9", Kicks);
 		Assert.Equal (150, Score);
+	}
+
+	[Fact]
+	public void Boosts_CloseStartsTheGameWithThePaidBoosts ()
+	{
+		Play (1, 1, 0);
+		EventManager.OnChangeCurrency (3000);
+		Host.Tap (Find ("btnTap"));
+		Assert.Equal (500, Data.playerCurrency);
+		Host.Tap (Find ("btnClose"));
+		Assert.True (Get<LevelController> ("LevelController").isTapShootActive);
 	}
 }
