@@ -262,19 +262,27 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
-	public void BallLaunched_OnlyTheBallThatHitsSomethingStopsFlying ()
+	public void BallLaunched_AndBallHit_AnswerOnlyTheirOwnBallsContact ()
 	{
 		Rework (1);
 		Find ("LevelController").GetComponent<LevelControllerRework> ().isContinousSpawn = true;
 		EventManager.KickOffButton ();
 		GameObject first = PooledBall;
+		bool firstHit = false;
+		EventsManager.onBallCollisionE += (c, ball) => firstHit |= ball.gameObject == first;
 		Vector2 wall = Host.ScreenPoint (Find ("wall")) + new Vector2 (0, 100);
 		Host.Drag (Host.ScreenPoint (first), wall, 20);
 		Host.Step (10);
 		GameObject second = GameObject.FindGameObjectsWithTag ("ball").Single (b => b != first);
 		Host.Drag (Host.ScreenPoint (second), wall, 20);
-		RunUntil (() => !first.activeSelf, 3);
+		List<float> speeds = new List<float> ();
+		for (int i = 0; i < 180 && first.activeSelf; i++) {
+			Host.Step ();
+			if (firstHit && first.activeSelf) speeds.Add (first.GetComponent<Rigidbody> ().velocity.z);
+		}
+		Assert.False (first.activeSelf);
 		Assert.True (second.activeSelf);
+		Assert.Single (speeds.Distinct ());
 	}
 
 	[Fact]
