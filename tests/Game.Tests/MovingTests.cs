@@ -52,8 +52,9 @@ public class MovingTests : GameTest
 	public void ObjectThrower_ThrowsAgainOnlyOnceAfterItLands ()
 	{
 		Host.RegisterScene ("throw", () => {
-			Scenes.Go ("thrown", null, 0, 20, 0).Box (0.5f).AddComponent<Rigidbody> ().isKinematic = true;
-			GameObject.Find ("thrown").AddComponent<ObjectThrower> ();
+			GameObject thrown = Scenes.Go ("thrown", null, 0, 20, 0).Box (0.5f);
+			thrown.AddComponent<Rigidbody> ().isKinematic = true;
+			thrown.AddComponent<ObjectThrower> ();
 			Scenes.Go ("ground", null, 0, 1, 0).Box (2);
 			Scenes.Go ("floor", null, 0, -3, 0).Box (2);
 		});

@@ -20,7 +20,6 @@ public class BallController : FSMSystem
     [HideInInspector]
     public GameObject swipeZone;
 
-    private static BallController ballController;
     private bool isObjectPooled;
 
     //Add States to FSM
@@ -45,7 +44,6 @@ public class BallController : FSMSystem
 
     protected void Awake()
     {
-        ballController = this;
         swipeZone = GameObject.Find("Swipe Zone");
     }
 
