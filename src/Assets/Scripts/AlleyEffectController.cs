@@ -33,13 +33,13 @@ public class AlleyEffectController : MonoBehaviour {
 	private void OnBallCollision (Collision collision,string name) {
 		switch (collision.collider.tag) {
 			case ("waiter") :
-			LoadText (collision.transform.position,-100);
+			LoadText (collision.transform.position,LevelController.PointWaiter);
 			break;
 			case ("bocah"):
-			LoadText (collision.transform.position,-50);
+			LoadText (collision.transform.position,LevelController.PointBocah);
 			break;
 			case ("maling"):
-			LoadText (collision.transform.position,200);
+			LoadText (collision.transform.position,LevelController.PointMaling);
 			break;
 		}
 	}

@@ -511,7 +511,7 @@ public class LevelController : MonoBehaviour
             }
             LoadParticle(collider.transform.position);
 
-            AddScore(0, stackpoint, 0, 0, LevelController.extendValue);
+            AddScore(0, stackpoint, 0, 0, 30);
             break;
 
         case "jersey":
@@ -560,7 +560,7 @@ public class LevelController : MonoBehaviour
             if (curveState != "STRAIGHT")
             {
                 EventManager.CurveShot(collider.transform);
-                bullsEyePoint = CURVE_BONUS - LevelController.extendValue;
+                bullsEyePoint = CURVE_BONUS - 30;
             }
             LoadParticle(collider.transform.position);
             AddScore(streakCombo, bullsEyePoint, 0, 0, 80);
@@ -632,7 +632,7 @@ public class LevelController : MonoBehaviour
 				skeeHitValue = 500;
 				break;
                 case "skeeball50":
-				skeeHitValue = PointMaling;
+				skeeHitValue = 200;
 				break;
 			}
 
@@ -714,7 +714,7 @@ public class LevelController : MonoBehaviour
                 }
 
                 LoadParticle(particlePosition);
-                AddScore(0, curvePoint, 0, 0, LevelController.extendValue);
+                AddScore(0, curvePoint, 0, 0, 30);
                 break;	
 
             case "crystal2":
@@ -1047,7 +1047,7 @@ public class LevelController : MonoBehaviour
     }
 
 	IEnumerator EnableTapShoot() {
-		yield return new WaitForSeconds(LevelController.MIN_RADIUS);
+		yield return new WaitForSeconds(1.5f);
 		tapShootEnable = true;
 	}
 
