@@ -90,10 +90,10 @@ public class GladiatorGameController : MonoBehaviour {
 			
 			// loop on line distance
 			for(int k=0; k< stepPerLine; k++) {
-				GameObject waypointObj = (GameObject)Instantiate(waypointPrefab) as GameObject;
+				GameObject waypointObj = Instantiate(waypointPrefab) as GameObject;
 				
 				// waypoint color debug
-				float myColor = 0.1f * (float)k;
+				float myColor = 0.1f * k;
 				Color changeColor = new Color(myColor,0f,0f);
 				waypointObj.GetComponent<Gizmo>().color = changeColor;
 				

@@ -143,17 +143,17 @@ public class NewGUIController : MonoBehaviour
 
         bar.transform.Translate(0, barMax, 0);
         notif.transform.Translate(-350, 0, 0);
-        switch((int) GameController.Instance.challenge)
+        switch(GameController.Instance.challenge)
         {
-            case (int) Challenge.BRONZE:
+            case Challenge.BRONZE:
                 scoreMeter.spriteId = scoreMeter.GetSpriteIdByName("bar_bronze");
                 break;
 
-            case (int) Challenge.SILVER:
+            case Challenge.SILVER:
                 scoreMeter.spriteId = scoreMeter.GetSpriteIdByName("bar_silver");
                 break;
 
-            case (int) Challenge.GOLDEN:
+            case Challenge.GOLDEN:
                 scoreMeter.spriteId = scoreMeter.GetSpriteIdByName("bar_golden");
                 break;
         }
@@ -840,16 +840,16 @@ public class NewGUIController : MonoBehaviour
     {
         switch (GameController.Instance.challenge)
         {
-            case (int)Challenge.BRONZE:
+            case Challenge.BRONZE:
                 float newPosition;
                 float maxThreshold = levelDetail.starThreshold[1];
 
                 //Show star 1 -> 1 star
-                newPosition = (float)levelDetail.passingPoint[0] / (float)maxThreshold * (float)MAX_BAR;
+                newPosition = (float)levelDetail.passingPoint[0] / maxThreshold * MAX_BAR;
                 starMeters[0].transform.localPosition = new Vector3(newPosition, starMeters[0].transform.localPosition.y, starMeters[0].transform.localPosition.z);
 
                 //Show star 2 -> 2 stars
-                newPosition = (float)levelDetail.starThreshold[0] / (float)maxThreshold * (float)MAX_BAR;
+                newPosition = (float)levelDetail.starThreshold[0] / maxThreshold * MAX_BAR;
                 starMeters[1].transform.localPosition = new Vector3(newPosition, starMeters[1].transform.localPosition.y, starMeters[1].transform.localPosition.z);
                 float currVal = (float)totalScore / (float)levelDetail.starThreshold[1];
 
@@ -874,8 +874,8 @@ public class NewGUIController : MonoBehaviour
                 }
                 break;
 
-            case (int)Challenge.SILVER:
-            case (int)Challenge.GOLDEN:
+            case Challenge.SILVER:
+            case Challenge.GOLDEN:
                 maxThreshold = levelDetail.passingPoint[GameController.Instance.challenge];
                 currVal = (float)totalScore / (float)levelDetail.passingPoint[GameController.Instance.challenge];
 
@@ -905,7 +905,7 @@ public class NewGUIController : MonoBehaviour
             {
                 if (child.gameObject.active && child.name != "object_collider")
                 {
-                    GameObject markObj = (GameObject)Instantiate(mark) as GameObject;
+                    GameObject markObj = Instantiate(mark) as GameObject;
                     markObj.transform.parent = this.transform;
                     Vector3 viewPos = Camera.main.WorldToViewportPoint(child.position);
                     float nativeWidth = gameObject.GetComponent<tk2dCamera>().nativeResolutionWidth;

@@ -6,15 +6,15 @@ public class ObjectEnabler : MonoBehaviour {
 
     void Start () {
          switch (SingletonMonoBehaviour<GameController>.Instance.challenge) {
-             case 0 : 
+             case Challenge.BRONZE : 
                  if (!state[0])
                      gameObject.SetActiveRecursively(false);
                  break;
-             case 1 : 
+             case Challenge.SILVER : 
                  if (!state[1])
                      gameObject.SetActiveRecursively(false);
                  break;
-             case 2 : 
+             case Challenge.GOLDEN : 
                  if (!state[2])
                      gameObject.SetActiveRecursively(false);
                  break;
