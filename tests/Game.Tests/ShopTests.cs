@@ -183,7 +183,7 @@ public class ShopTests : GameTest
 	{
 		Play (1, 1, 0);
 		int cancels = 0, kickoffs = 0;
-		EventManager.onCancelNotiifcationE += () => cancels++;
+		EventManager.onCancelNotificationE += () => cancels++;
 		EventManager.onKickOffE += () => kickoffs++;
 		EventManager.OpenNotification ("extendGame", "Keep playing?", true, true, "plus_ball", PriceData.GetItemById (25));
 		Assert.Equal ("Extend Game", Shown ("notificationTitleName"));

@@ -171,6 +171,6 @@ public class MafiaController : MonoBehaviour {
 	}
 	
 	void SetGameOver() {
-		EventManager.OnGladiatorGameFinised();
+		EventManager.OnGladiatorGameFinished();
 	}
 }

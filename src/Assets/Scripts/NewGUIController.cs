@@ -86,7 +86,7 @@ public class NewGUIController : MonoBehaviour
         EventManager.onSpawnFinishedE += this.OnSpawnFinished;
         EventManager.onKickOffE += this.OnKickOff;
         EventManager.onCoinUpdateE += this.OnCoinUpdate;
-        EventManager.onCancelNotiifcationE += this.OnCancelNotification;
+        EventManager.onCancelNotificationE += this.OnCancelNotification;
         EventManager.onIAPSuccessful += this.OnIAPsuccess;
 
         Gesture.onTouchE += this.OnTouch;
@@ -109,7 +109,7 @@ public class NewGUIController : MonoBehaviour
         EventManager.onSpawnFinishedE -= this.OnSpawnFinished;
         EventManager.onKickOffE -= this.OnKickOff;
         EventManager.onCoinUpdateE -= this.OnCoinUpdate;
-        EventManager.onCancelNotiifcationE -= this.OnCancelNotification;
+        EventManager.onCancelNotificationE -= this.OnCancelNotification;
         EventManager.onIAPSuccessful -= this.OnIAPsuccess;
 
         Gesture.onTouchE -= this.OnTouch;

@@ -268,7 +268,7 @@ public class Gladiator : MonoBehaviour
 	private void GameOver ()
 	{
 		isGameOver = true;
-		EventManager.OnGladiatorGameFinised ();
+		EventManager.OnGladiatorGameFinished ();
 	}
 
 	private bool IsNotGameOverAndNotAnimating ()

@@ -151,7 +151,7 @@ public class EventManager : MonoBehaviour {
 	public static event OpenNotificationHandler onOpenNotificationE;
 
 	public delegate void CancelNotificationHandler();
-	public static event CancelNotificationHandler onCancelNotiifcationE;
+	public static event CancelNotificationHandler onCancelNotificationE;
 
 	public delegate void BoostHandler();
 	public static event BoostHandler onBiggerBallE;
@@ -298,7 +298,7 @@ public class EventManager : MonoBehaviour {
 		}
 	}
 
-	public static void OnGladiatorGameFinised(){
+	public static void OnGladiatorGameFinished(){
 		if (onGladiatorGameFinishedE != null) {
 			onGladiatorGameFinishedE ();
 		}
@@ -475,8 +475,8 @@ public class EventManager : MonoBehaviour {
 	}
 
 	public static void CancelNotification(){
-		if(onCancelNotiifcationE != null){
-			onCancelNotiifcationE();
+		if(onCancelNotificationE != null){
+			onCancelNotificationE();
 		}
 	}
 		
