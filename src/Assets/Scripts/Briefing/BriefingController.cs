@@ -73,29 +73,24 @@ public class BriefingController : MonoBehaviour {
 	void SetBriefingPage() {
 		chapter = GameController.Instance.level;
 		stage = GameController.Instance.stage;
-		curLvl = (chapter - 1) * 10 + (stage - 1);
+		curLvl = (chapter - 1) * GameController.MAXSTORYSTAGES + (stage - 1);
 		
-		GameObject tmp;
-		
-		tmp = GameObject.FindGameObjectWithTag("Game Data");
-		gameData = tmp.GetComponent<GameData>();
-		
-		tmp = GameObject.FindGameObjectWithTag("Level Data");
-		levelData = tmp.GetComponent<LevelData>();
+		gameData = GameObject.FindGameObjectWithTag("Game Data").GetComponent<GameData>();
+		levelData = GameObject.FindGameObjectWithTag("Level Data").GetComponent<LevelData>();
 		
 		levelDetail = levelData.getLevelInfo(chapter, stage);
 
 		ChangeText(stageTitle, Localization.instance.Get("stageTitle_" + chapter + "_" + stage).Replace("\\n", "\n"));
 		
-		activeChallenge = 0;
+		activeChallenge = Challenge.BRONZE;
 		kickOffEnable = true;
 		tutorialBalloon.SetActiveRecursively(false);
 		lockedBalloon.SetActiveRecursively(false);
 		SetScreenShot();
 		SetChallengeStatus();
 		SetStar();
-		SetInfo(0);
-		SetActiveSprite(0);
+		SetInfo(Challenge.BRONZE);
+		SetActiveSprite(Challenge.BRONZE);
 		isEscapePressed = false;
 	}
 	
@@ -135,16 +130,16 @@ public class BriefingController : MonoBehaviour {
 	}
 	
 	void OnChallengeButtonPressed(tk2dButton source) {
-		int buttonPressed=0;
+		int buttonPressed=Challenge.BRONZE;
 		switch(source.transform.parent.name) {
 			case "buttonBronze":
-				buttonPressed=0;
+				buttonPressed=Challenge.BRONZE;
 				break;
 			case "buttonSilver":
-				buttonPressed=1;
+				buttonPressed=Challenge.SILVER;
 				break;
 			case "buttonGold":
-				buttonPressed=2;
+				buttonPressed=Challenge.GOLDEN;
 				break;
 		}
 		if (activeChallenge!=buttonPressed) {
@@ -214,13 +209,13 @@ public class BriefingController : MonoBehaviour {
 	void SetInfo(int challenge) {
 		string challengeSelected="bronze";
 		switch(challenge) {
-			case 0:
+			case Challenge.BRONZE:
 				challengeSelected = "bronze";
 				break;
-			case 1:
+			case Challenge.SILVER:
 				challengeSelected = "silver";
 				break;
-			case 2:
+			case Challenge.GOLDEN:
 				challengeSelected = "gold";
 				break;
 		}

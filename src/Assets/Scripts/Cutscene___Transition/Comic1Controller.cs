@@ -135,7 +135,7 @@ public class Comic1Controller : MonoBehaviour {
 	
 	void GotoLevel()
 	{
-		EventManager.ChangeLevel("level_2_1", 2, 1, 0);
+		EventManager.ChangeLevel("level_2_1", 2, 1, Challenge.BRONZE);
 	}
 	
 }

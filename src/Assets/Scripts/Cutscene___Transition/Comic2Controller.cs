@@ -130,7 +130,7 @@ public class Comic2Controller : MonoBehaviour {
 	
 	void GotoLevel()
 	{
-		EventManager.ChangeLevel("level_3_1", 3, 1, 0);
+		EventManager.ChangeLevel("level_3_1", 3, 1, Challenge.BRONZE);
 	}
 	
 }

@@ -132,6 +132,6 @@ public class Comic3Controller : MonoBehaviour {
 	
 	void GotoLevel()
 	{
-		EventManager.ChangeLevel("level_jersey_1", 1, 2, 0);
+		EventManager.ChangeLevel("level_jersey_1", 1, 2, Challenge.BRONZE);
 	}
 }
