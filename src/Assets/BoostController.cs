@@ -69,7 +69,7 @@ public class BoostController : MonoBehaviour {
 				ChangeBoostText(COIN_PRICE.ToString(), true);
 			}
 			else if (boostsState[1] && boostsState[0]) {
-				ChangeBoostText((2850).ToString(), boostsState[0]);
+				ChangeBoostText((TAP_PRICE + COIN_PRICE).ToString(), boostsState[0]);
 			}
 			else {
 				ChangeBoostText(TAP_PRICE.ToString(), boostsState[0]);
@@ -93,7 +93,7 @@ public class BoostController : MonoBehaviour {
 			
 			EventManager.OnSaveInventory();
 			
-			ChangeButtonText(boostsState[0] || boostsState[1] ? true : false );
+			ChangeButtonText(boostsState[0] || boostsState[1]);
 			
 			StartCoroutine(ButtonTimeout());
 		}
@@ -111,7 +111,7 @@ public class BoostController : MonoBehaviour {
 				ChangeBoostText(TAP_PRICE.ToString(), true);
 			}
 			else if (boostsState[0] && boostsState[1]) {
-				ChangeBoostText((2850).ToString(), boostsState[1]);
+				ChangeBoostText((TAP_PRICE + COIN_PRICE).ToString(), boostsState[1]);
 			}
 			else {
 				ChangeBoostText(COIN_PRICE.ToString(), boostsState[1]);
@@ -135,7 +135,7 @@ public class BoostController : MonoBehaviour {
 			
 			EventManager.OnSaveInventory();
 			
-			ChangeButtonText(boostsState[0] || boostsState[1] ? true : false);
+			ChangeButtonText(boostsState[0] || boostsState[1]);
 			
 			StartCoroutine(ButtonTimeout());
 		}

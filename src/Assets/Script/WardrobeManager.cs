@@ -1,8 +1,6 @@
 using UnityEngine;
 
 public class WardrobeManager : MonoBehaviour {
-	public WardrobeManager(){
-	}
 	void Start () {
 	}
 

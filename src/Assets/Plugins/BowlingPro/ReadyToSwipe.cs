@@ -132,7 +132,6 @@ public class ReadyToSwipe : FSMState
 	
 	private void CalibrateTargetPosition (RaycastHit hit)
 	{
-		targetPosition = Vector3.zero;
 		targetPosition = hit.point;
 		if (hit.transform.CompareTag ("target"))
 		{
@@ -248,12 +247,10 @@ public class ReadyToSwipe : FSMState
 
 	private void ShootBall (Vector3 speedVector)
 	{
-		{
-			parent.rigidbody.isKinematic = false;
-			parent.rigidbody.velocity = speedVector;
-			float localSpeedVectorX = parent.transform.InverseTransformDirection(speedVector).x;
-			parent.rigidbody.angularVelocity = parent.transform.TransformDirection(new Vector3(10f, 0f, localSpeedVectorX * -1.2f));
-		}
+		parent.rigidbody.isKinematic = false;
+		parent.rigidbody.velocity = speedVector;
+		float localSpeedVectorX = parent.transform.InverseTransformDirection(speedVector).x;
+		parent.rigidbody.angularVelocity = parent.transform.TransformDirection(new Vector3(10f, 0f, localSpeedVectorX * -1.2f));
 	}
 	
 	private void TestPhysics (float draggingTime, Vector2 minus)

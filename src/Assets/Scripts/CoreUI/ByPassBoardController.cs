@@ -57,7 +57,7 @@ public class ByPassBoardController : MonoBehaviour {
 	
 	void SetRandomDelay(float min, float max)
 	{
-		delay = (float)Random.Range(DelayRandomMin,DelayRandomMax);
+		delay = Random.Range(min, max);
 	}
 	
 	void FlipBoard()

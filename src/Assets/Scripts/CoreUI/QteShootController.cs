@@ -82,7 +82,7 @@ public class QteShootController : MonoBehaviour {
 		GameObject levelDataG = GameObject.FindGameObjectWithTag("Level Data");
 		levelData = levelDataG.GetComponent<LevelData>();
 		levelDetail = levelData.getLevelInfo(level, stage);
-		kickAttempt = (int)levelDetail.ballAmts[0];
+		kickAttempt = levelDetail.ballAmts[0];
 		
 		EventManager.KickAttemptUpdate(kickAttempt);
 		Debug.Log(kickAttempt + " " + level + " " + stage);
