@@ -15,7 +15,7 @@ public class SkeeballLidController : MonoBehaviour
 	void Start ()
 	{
 		lids = GameObject.FindGameObjectsWithTag("lid");
-		DisabeLids();
+		DisableLids();
 		SetLids(numberOfLids);
 
 		if(autoRandom)
@@ -50,7 +50,7 @@ public class SkeeballLidController : MonoBehaviour
 		}
 	}
 		
-	void DisabeLids() 
+	void DisableLids() 
 	{
 		foreach (GameObject child in lids)
 		{
@@ -65,7 +65,7 @@ public class SkeeballLidController : MonoBehaviour
 		{
 			yield return new WaitForSeconds(delay);
 			
-			DisabeLids();
+			DisableLids();
 			SetLids(numberOfLids);
 		}
 	

@@ -112,7 +112,7 @@ public class LevelControllerRework : MonoBehaviour
         //Ball
         EventsManager.onBallLaunchedE += OnBallLaunched;
         EventsManager.onBallUnspawnedE += OnBallUnspawned;
-        EventsManager.onBallCollisionE += OnBallCollissionEnter;
+        EventsManager.onBallCollisionE += OnBallCollisionEnter;
 
         //Parameter Menu
         EventManager.onParamPageOpenE += OnParamOpen;
@@ -129,7 +129,7 @@ public class LevelControllerRework : MonoBehaviour
         //Ball
         EventsManager.onBallLaunchedE -= OnBallLaunched;
         EventsManager.onBallUnspawnedE -= OnBallUnspawned;
-        EventsManager.onBallCollisionE -= OnBallCollissionEnter;
+        EventsManager.onBallCollisionE -= OnBallCollisionEnter;
 
         //Parameter Menu
         EventManager.onParamPageOpenE -= OnParamOpen;
@@ -460,7 +460,7 @@ public class LevelControllerRework : MonoBehaviour
 
     #region Event Listener
 
-    void OnBallCollissionEnter(Collision collision, BallController ball)
+    void OnBallCollisionEnter(Collision collision, BallController ball)
     {
         string tag = collision.collider.tag;
 

@@ -35,11 +35,11 @@ public class Gladiator : MonoBehaviour
 
 	private void Start ()
 	{
-		SetIntialParameter ();
+		SetInitialParameter ();
 		PlaceObjectToInitialPosition ();
 	}
 
-	private void SetIntialParameter ()
+	private void SetInitialParameter ()
 	{
 		currentRow = 0;
 		currentColumn = 1;

@@ -31,7 +31,7 @@ public class GladiatorController : FSMSystem
 
 	protected void Start ()
 	{
-		SetIntialParameter ();
+		SetInitialParameter ();
 		StartFSM ();
 	}
 
@@ -45,7 +45,7 @@ public class GladiatorController : FSMSystem
 
 	}
 
-	private void SetIntialParameter ()
+	private void SetInitialParameter ()
 	{
 		currentRow = 0;
 		currentColumn = 1;
