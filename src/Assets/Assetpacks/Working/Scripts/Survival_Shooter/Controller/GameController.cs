@@ -315,8 +315,8 @@ private void OnChangeLevel(object vals){
 	        switch (this.stage) {
 	        case 1:
 	            switch (this.challenge ) {
-	            case 0:
-				if(introEnable && this.challenge == 0) {
+	            case Challenge.BRONZE:
+				if(introEnable && this.challenge == Challenge.BRONZE) {
 					introEnable = false;
 					EventManager.OnSaveProgress();
 					nextScene = "TorrazoComic" ;
@@ -326,14 +326,14 @@ private void OnChangeLevel(object vals){
 					EventManager.OnSaveProgress();
 				}
 				break;
-	            case 1: 
-	            case 2:
+	            case Challenge.SILVER: 
+	            case Challenge.GOLDEN:
 				nextScene = "level_1_1";
 				break;
 	            }
 	            break;
 	        case 2:
-				if(comicStadiumEnable && this.challenge == 0) {
+				if(comicStadiumEnable && this.challenge == Challenge.BRONZE) {
 					comicStadiumEnable = false;
 					EventManager.OnSaveProgress();
 					nextScene = "TorrazoComic 3";
@@ -372,7 +372,7 @@ private void OnChangeLevel(object vals){
 	    case 2:
 	        switch (this.stage) {
 	        case 1:
-				if(comicItalyEnable && this.challenge == 0) {
+				if(comicItalyEnable && this.challenge == Challenge.BRONZE) {
 					comicItalyEnable = false;
 					EventManager.OnSaveProgress();
 					nextScene = "TorrazoComic 1";
