@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class TargetFloatingMovement : MonoBehaviour 
 {
-	public TargetFloatingMovement() 
-	{
-	}
-
 	// Use this for initialization
 	void Start () 
 	{

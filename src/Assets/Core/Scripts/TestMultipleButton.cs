@@ -10,8 +10,6 @@ public class TestMultipleButton : MonoBehaviour {
 	
 	private int counter;
 	
-	public TestMultipleButton()
-	{}
 	
 	
 	

@@ -10,7 +10,6 @@ public class WorldMapController : MonoBehaviour {
 	string state;
 	
 	
-	public WorldMapController(){}
 	// Use this for initialization
 	void Start () {
 		transform.Rotate(0,0,0);

@@ -104,8 +104,7 @@ public class Gladiator : MonoBehaviour
 
 	private List<Waypoint> GetWaypointAtRow (int index)
 	{
-		List<Waypoint> waypointAtRow = new List<Waypoint> ();
-		waypointAtRow = GladiatorGameController.waypoints.FindAll (new Predicate<Waypoint> (
+		List<Waypoint> waypointAtRow = GladiatorGameController.waypoints.FindAll (new Predicate<Waypoint> (
 			waypoint => waypoint.Row == index));
 		return waypointAtRow;
 	}

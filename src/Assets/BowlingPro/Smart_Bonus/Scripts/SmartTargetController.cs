@@ -115,11 +115,10 @@ public class SmartTargetController : MonoBehaviour
 	
 	private void ChangeTargetMaterial ()
 	{
-		bool val = true;
 		if (targetSkins.Length > 1) {
 			if (!_isTargetActive) {
 				transform.renderer.material = targetSkins [0];
-			} else if (_isTargetActive == val) {
+			} else if (_isTargetActive) {
 				transform.renderer.material = targetSkins [1];
 			}
 		}
