@@ -164,7 +164,7 @@ public class NewMainMenuCameraController : MonoBehaviour
 				case "iconFacebook":
 					isActionOn = true;
 					AudioController.Play("Sound_Button",1f,0f,0f);
-					EventManager.ChangeLevel("main",1,1,0);
+					EventManager.ChangeLevel("main",1,1,Challenge.BRONZE);
 					break;
 					
 				case "iconTwitter":
@@ -173,7 +173,7 @@ public class NewMainMenuCameraController : MonoBehaviour
 					SingletonMonoBehaviour<GameController>.Instance.UnlockAllLevel();
 					EventManager.OnChangeCurrency(1000);
 					EventManager.OnSaveInventory();
-					EventManager.ChangeLevel("main",1,1,0);
+					EventManager.ChangeLevel("main",1,1,Challenge.BRONZE);
 					break;
 			}
 		}

@@ -18,11 +18,11 @@ public class LevelAdjuster : MonoBehaviour {
 				switch(_stg){
 					case 7:
 						switch(_chl){
-							case 0:
+							case Challenge.BRONZE:
 								transform.position = new Vector3(121.5102f,8.54f,-30.932f);
 							break;
-							case 1:
-							case 2:
+							case Challenge.SILVER:
+							case Challenge.GOLDEN:
 								transform.position = new Vector3(120.136f,8.54f,-45.667f);
 							break;
 						}

@@ -12,13 +12,13 @@ public class LevelTransformController : MonoBehaviour {
 					case 4:
 						switch(SingletonMonoBehaviour<GameController>.Instance.challenge) {
 							
-							case 0:
+							case Challenge.BRONZE:
 								transform.position = new Vector3(0.13f, 0.11f, -5.1f);
 							break;
-							case 1:
+							case Challenge.SILVER:
 								transform.position = new Vector3(0.13f, 0.11f, -0.42f);
 							break;
-							case 2:
+							case Challenge.GOLDEN:
 								transform.position = new Vector3(0.13f, 0.11f, 6f);
 							break;
 	
@@ -29,13 +29,13 @@ public class LevelTransformController : MonoBehaviour {
 						
 						switch(SingletonMonoBehaviour<GameController>.Instance.challenge) {
 							
-							case 0:
+							case Challenge.BRONZE:
 								transform.position = new Vector3(0f, 0.11f, -17.24f);
 							break;
-							case 1:
+							case Challenge.SILVER:
 								transform.position = new Vector3(0.13f, 0.11f, -7.4f);
 							break;
-							case 2:
+							case Challenge.GOLDEN:
 								transform.position = new Vector3(0.13f, 0.11f, 1f);
 							break;
 	

@@ -47,7 +47,7 @@ public class MainMenuController : MonoBehaviour {
 			notif.SetActiveRecursively(false);
 			SingletonMonoBehaviour<GameController>.Instance.selectedCountry = 0;
 			RemoveButtons();
-			EventManager.ChangeLevel( "main", 1, 1, 0 );
+			EventManager.ChangeLevel( "main", 1, 1, Challenge.BRONZE );
 			AudioController.Play("Sound_Button");
 		}
 	}
@@ -57,7 +57,7 @@ public class MainMenuController : MonoBehaviour {
 			notif.SetActiveRecursively(false);
 			SingletonMonoBehaviour<GameController>.Instance.selectedCountry = 1;
 			RemoveButtons();
-			EventManager.ChangeLevel( "main", 2, 1, 0 );
+			EventManager.ChangeLevel( "main", 2, 1, Challenge.BRONZE );
 			AudioController.Play("Sound_Button");
 		}
 	}

@@ -274,6 +274,6 @@ public class ComicController : MonoBehaviour {
 	}
 	
 	private void GotoLevel() {
-		EventManager.ChangeLevel("level_1_1", 1, 1, 0);
+		EventManager.ChangeLevel("level_1_1", 1, 1, Challenge.BRONZE);
 	}
 }

@@ -80,7 +80,7 @@ public class GameData : MonoBehaviour {
 		comicJapanEnable = true;
 		comicStadiumEnable = true;
 		
-		gameHighScores = new int[3,10];
+		gameHighScores = new int[GameController.MAXSTORYLEVELS,GameController.MAXSTORYSTAGES];
 		unlockedChapters = new bool[3];		
 		
 		nest = true;
