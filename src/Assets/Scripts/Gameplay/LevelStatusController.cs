@@ -29,7 +29,7 @@ public class LevelStatusController : MonoBehaviour {
 		foreach( GameObject star in stars ) {
 			star.SetActiveRecursively(false);
 		}
-		text_stage.text = stageID.ToString();;
+		text_stage.text = stageID.ToString();
 		text_stage.Commit();
 		buttonStatus = GetComponent<tk2dButton>();
 		LoadGameData();
@@ -52,7 +52,7 @@ public class LevelStatusController : MonoBehaviour {
 	
 		GameObject obj = GameObject.FindGameObjectWithTag("Game Data");
 		gameData = obj.GetComponent<GameData>();
-		curLvl = ( (levelID-1)*10 ) + (stageID-1);
+		curLvl = ( (levelID-1)*GameController.MAXSTORYSTAGES ) + (stageID-1);
 		CheckSelfStatus();
 		
 	}
@@ -83,8 +83,7 @@ public class LevelStatusController : MonoBehaviour {
 			switch(status){
 				
 				case Status.LOCKED: 
-					int tmpStar = starToUnlock;
-					EventManager.MapNotif( true, tmpStar );
+					EventManager.MapNotif( true, starToUnlock );
 				break;
 				case Status.UNLOCKED:
 					SingletonMonoBehaviour<GameController>.Instance.level 	= levelID;
@@ -176,7 +175,7 @@ public class LevelStatusController : MonoBehaviour {
 			return;
 		}
 		
-		int curLvl = ( (levelID-1)*10 ) + (stageID-1);
+		int curLvl = ( (levelID-1)*GameController.MAXSTORYSTAGES ) + (stageID-1);
 		if(SingletonMonoBehaviour<GameController>.Instance.unlockedLevels[curLvl]){
 
 			status = Status.UNLOCKED;

@@ -19,23 +19,23 @@ public class CornerController : MonoBehaviour {
 	}
 	
 	void OnEnable() {
-		EnableListenListener();
+		EnableEventListener();
 	}
 	
 	void OnDisable() {
-		DisableListenListener();
+		DisableEventListener();
 	}
 	
 	void LoadAllResources() {
 		ball = GameObject.Find("Ball");
 	}
 	
-	void EnableListenListener() {
+	void EnableEventListener() {
 		EventManager.onBallTriggerE += new EventManager.BallTriggerColliderHandler(OnBallHitTrigger);
 		EventManager.onBallCollisionE += new EventManager.BallCollisionHandler(OnBallCollision);
 	}
 	
-	void DisableListenListener() {
+	void DisableEventListener() {
 		EventManager.onBallTriggerE -= new EventManager.BallTriggerColliderHandler(OnBallHitTrigger);
 		EventManager.onBallCollisionE -= new EventManager.BallCollisionHandler(OnBallCollision);
 	}
@@ -51,7 +51,6 @@ public class CornerController : MonoBehaviour {
 	private void OnBallCollision(Collision collision, string name) {
 		switch(collision.collider.tag) {
 			case "bullseye" :
-				Vector3 velo = ball.rigidbody.velocity;
 				ball.rigidbody.velocity = new Vector3(15, -1, 0);
 				break;
 			 

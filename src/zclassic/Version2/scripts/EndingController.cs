@@ -44,7 +44,7 @@ public class EndingController : MonoBehaviour {
 			case 2:
 				torrazo.renderer.enabled = false;
 				StartCoroutine(LoadItalyFireworks());
-				torrazoItaly.enabled = true;;
+				torrazoItaly.enabled = true;
 				break;
 		}
 	}
