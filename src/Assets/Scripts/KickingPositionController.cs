@@ -38,7 +38,6 @@ public class KickingPositionController : MonoBehaviour {
 	}
 
 	private void GetAllPosition () {
-		kickingPos = new GameObject[GameObject.FindGameObjectsWithTag("kickPos").Length];
 		kickingPos = GameObject.FindGameObjectsWithTag("kickPos");
 		posCount = kickingPos.Length;
 	}

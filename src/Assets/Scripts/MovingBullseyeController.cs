@@ -12,7 +12,7 @@ public class MovingBullseyeController : MonoBehaviour {
 
 	public void StopMovement () {
 		SetMovingGameobject();
-		iTween.StopByName(movingGameobject, "hoho");
+		iTween.StopByName(movingGameobject, "bullseyeMove");
 	}
 
 	public void MoveFromStop () {
@@ -39,7 +39,7 @@ public class MovingBullseyeController : MonoBehaviour {
 		SetMovingGameobject();
 
         if (!lockX || !lockY) {
-			iTween.MoveBy(movingGameobject, iTween.Hash("name", "hoho", "x", x, "y", y, "speed", speed, "oncomplete", "Move", "oncompletetarget", gameObject, "easetype", iTween.EaseType.linear));
+			iTween.MoveBy(movingGameobject, iTween.Hash("name", "bullseyeMove", "x", x, "y", y, "speed", speed, "oncomplete", "Move", "oncompletetarget", gameObject, "easetype", iTween.EaseType.linear));
         }
 	}
 
